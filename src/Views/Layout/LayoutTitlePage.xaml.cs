@@ -1,0 +1,19 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+using AlleLin.Utilities.Finals;
+
+namespace AlleLin.Views.Layout
+{
+	[XamlCompilation(XamlCompilationOptions.Compile)]
+	public partial class LayoutTitlePage : StackLayout
+	{
+        /// <summary>
+        /// Loads the XAML, which merges Styles.xaml so the DynamicResource StackSuperiore style can
+        /// resolve.
+        /// </summary>
+        public LayoutTitlePage()
+		{
+			InitializeComponent();
+		}
+	}
+}

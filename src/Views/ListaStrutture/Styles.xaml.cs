@@ -1,0 +1,15 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace AlleLin.Views.ListaStrutture
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class Styles : ResourceDictionary
+    {
+        public Styles ()
+        {
+            // Loads the XAML-defined styles; without it the dictionary stays empty.
+            InitializeComponent ();
+        }
+    }
+}

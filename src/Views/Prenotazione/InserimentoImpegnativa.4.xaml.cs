@@ -1,0 +1,46 @@
+using System;
+using Syncfusion.ListView.XForms;
+using AlleLin.Services;
+using AlleLin.ViewModels.Prenotazione;
+using AlleLin.Views.Layout;
+using Syncfusion.XForms.Backdrop;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace AlleLin.Views.Prenotazione {
+    public partial class InserimentoImpegnativa : SfBackdropPage {
+        private sealed class NazioneItemTemplate {
+            internal InserimentoImpegnativa Page;
+
+            /// <summary>
+            /// Builds a fresh cell on each call so every row gets its own views and gesture
+            /// recognizer.
+            /// </summary>
+            internal object LoadDataTemplate() {
+                var cell = new ViewCell();
+                var grid = new Grid { Padding = new Thickness(10d) };
+
+                var tap = new TapGestureRecognizer();
+                // The command lives on the page's view model, not the row item, so the binding
+                // sources the list view and walks to its BindingContext; a row's own context is
+                // its country item.
+                tap.SetBinding(TapGestureRecognizer.CommandProperty,
+                    new Binding("BindingContext.SelezionaNazioneCittadinanza", source: Page.bottomsheetListView));
+                // Passes the tapped row's country item itself as the command argument.
+                tap.SetBinding(TapGestureRecognizer.CommandParameterProperty, new Binding("."));
+                grid.GestureRecognizers.Add(tap);
+
+                var span = new Span { FontAttributes = FontAttributes.Bold };
+                span.SetBinding(Span.TextProperty, new Binding("descrizione"));
+                var formatted = new FormattedString();
+                formatted.Spans.Add(span);
+
+                var label = new LabelBodyRegion { FormattedText = formatted };
+                grid.Children.Add(label);
+
+                cell.View = grid;
+                return cell;
+            }
+        }
+    }
+}

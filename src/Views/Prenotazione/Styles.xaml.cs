@@ -1,0 +1,12 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Internals;
+using Xamarin.Forms.Xaml;
+
+namespace AlleLin.Views.Prenotazione
+{
+	[Preserve(AllMembers = true)]
+	[XamlCompilation(XamlCompilationOptions.Compile)]
+	public partial class Styles : ResourceDictionary
+	{
+	}
+}

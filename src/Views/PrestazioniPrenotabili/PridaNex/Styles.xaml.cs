@@ -1,0 +1,12 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Internals;
+using Xamarin.Forms.Xaml;
+
+namespace AlleLin.Views.PrestazioniPrenotabili.PridaNex
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    [Preserve(AllMembers = true)]
+    public partial class Styles : ResourceDictionary
+    {
+    }
+}
