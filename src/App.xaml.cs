@@ -6,14 +6,12 @@ using AlleLin.Views.SplashScreen;
 using Xamarin.Forms;
 using Xamarin.Essentials;
 using AlleLin.Views;
-using AlleLin.Views.Login;
 using Syncfusion.Licensing;
 using Com.OneSignal;
 using Com.OneSignal.Abstractions;
 using AlleLin.StringResources;
 using Plugin.StoreReview;
 using AlleLin.Models;
-using AlleLin.Views.Esse3;
 
 namespace AlleLin
 {

@@ -3,17 +3,13 @@ using System.Collections.Generic;
 using System.Dynamic;
 using System.Net.Http.Headers;
 using System.Threading.Tasks;
-using AlleLin.Effetti;
 using AlleLin.Models;
 using AlleLin.Models.ClasseVocabolario;
-using AlleLin.Models.ModelliLocali;
 using AlleLin.Models.ResponseConnessioni;
-using AlleLin.ViewModel;
 using Newtonsoft.Json;
 using Plugin.StoreReview;
 using Refit;
 using Xamarin.Essentials;
-using static AlleLin.Models.ClasseVocabolario.VocabolarioParametrizzato;
 
 namespace AlleLin.Services
 {
@@ -23,7 +19,7 @@ namespace AlleLin.Services
         /// Returns status "503" when offline and "500" when the stored address is missing or an
         /// exception is caught; otherwise the result comes straight from ConnessionePost.
         /// </summary>
-        public static async Task<Response<string>> login(string username, string password)
+        public static async Task<Response<string>> LoginAsl(string username, string password)
         {
             Response<string> response = new Response<string>();
             // Starts at "500" so every early exit below that does not set its own status reports a

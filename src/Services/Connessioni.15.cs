@@ -4,14 +4,11 @@ using Refit;
 using AlleLin.Models.Utenze;
 using AlleLin.Models;
 using AlleLin.Models.ClasseVocabolario;
-using AlleLin.Utility;
-using AlleLin.Models.Registrazione;
 using Xamarin.Essentials;
 using AlleLin.ViewModels;
 using AlleLin.Models.ResponseConnessioni.Asl;
 using System.Text.Json;
 using System.Threading.Tasks;
-using AlleLin.Page;
 
 namespace AlleLin.Services
 {

@@ -3,28 +3,16 @@ using System.Threading.Tasks;
 using AlleLin.Models;
 using AlleLin.Models.Utenze;
 using AlleLin.Models.ResponseConnessioni.Asl;
-using AlleLin.Services.Intefaces;
-using AlleLin.Data;
 using AlleLin.Models.ClasseVocabolario;
 using Xamarin.Essentials;
-using AlleLin.Models.Global;
 using Newtonsoft.Json.Linq;
-using AlleLin.Data.Intefaces;
 using System.Net.Http;
 using System.Net.Http.Headers;
 using Newtonsoft.Json;
-using AlleLin.Views.Sfsc;
-using AlleLin.Views.Ticket;
 using System.Dynamic;
-using static AlleLin.Models.Switch.Switch;
-using AlleLin.Views.SceltaVaccino;
 using Refit;
-using AlleLin.Services.Refit;
-using AlleLin.Models.Request;
 using AlleLin.Models.ResponseConnessioni;
 using AlleLin.Models.StaticClass;
-using AlleLin.Services.PopUp;
-using AlleLin.Helpers.Settings;
 using Syncfusion.Pdf;
 using Syncfusion.Pdf.Graphics;
 using Syncfusion.Pdf.Parsing;
@@ -34,8 +22,6 @@ using SkiaSharp.Extended.Svg;
 using FFImageLoading.Helpers;
 using SkiaSharp;
 using System.Linq.Expressions;
-using AlleLin.Models.ReservationWorkFlow;
-using AlleLin.Helpers;
 
 namespace AlleLin.Services
 {

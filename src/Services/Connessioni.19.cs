@@ -9,8 +9,6 @@ using Newtonsoft.Json;
 using Xamarin.Forms;
 using Xamarin.Essentials;
 using AlleLin.Models.Utenze;
-using AlleLin.Models.ModelliDominio;
-using AlleLin.Models.PickerPopupLayout;
 using AlleLin.Models.ClasseVocabolario;
 using AlleLin.Models.ResponseConnessioni.FennoDex;
 using Refit;

@@ -300,48 +300,6 @@ namespace AlleLin.Services
             }
         }
 
-        /// <summary>
-        /// Metodo rest per la cancellazione di un contatto.
-        /// </summary>
-        public static async Task<Response<string>> EliminaContatto(string codFiscale)
-        {
-            var errorConnessione = new Response<string>();
-            errorConnessione.stato = "500";
-            try
-            {
-                var connessione = await ControlloConnessione().ConfigureAwait(true);
-                if (!connessione)
-                {
-                    errorConnessione.stato = "503";
-                    errorConnessione.errore = Vocabolario.MessaggioConnessione;
-                    return errorConnessione;
-                }
-
-                // Deletion calls GET, not a delete verb, with the tax code appended as the last
-                // path segment. For example, a stored base address "…/delete" and code "ABC"
-                // become "…/delete/ABC".
-                var eliminaAssistito = await SecureStorage.GetAsync("DeleteAssistito").ConfigureAwait(true);
-                if (!string.IsNullOrWhiteSpace(eliminaAssistito))
-                {
-                    var rest = new Rest<object, string>();
-
-                    // codFiscale is appended without escaping, and a null value yields a trailing
-                    // "/". No facility code is sent.
-                    return await rest.ConnessioneGet(eliminaAssistito + $"/{codFiscale}", "", "").ConfigureAwait(true);
-                }
-                else
-                {
-                    errorConnessione.errore = Vocabolario.ErroreLetturaUrl;
-                    return errorConnessione;
-                }
-            }
-            catch (System.Exception e)
-            {
-                await DisplayAlertStatic.DisplayAllertCatch(e.Message, "errorEliminaContatto").ConfigureAwait(true);
-                errorConnessione.errore = AlleLin.Models.ClasseVocabolario.Vocabolario.messaggioErroreGenerico;
-                return errorConnessione;
-            }
-        }
         #region ASL WELSANO
         /// <summary>
         /// Metodo rest per restituire la lista degli appuntamenti.

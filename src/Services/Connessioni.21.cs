@@ -5,14 +5,11 @@ using System.Globalization;
 using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Threading.Tasks;
-using AlleLin.Helpers;
 using AlleLin.Models;
 using AlleLin.Models.ResponseConnessioni.FennoDex;
 using AlleLin.Models.Utenze;
 using Refit;
 using Xamarin.Essentials;
-using static AlleLin.Models.ClasseVocabolario.Vocabolario;
-using static AlleLin.PageViews.Widget.ElencoPrenotazioni;
 
 namespace AlleLin.Services
 {

@@ -1,9 +1,6 @@
 using AlleLin.Models;
 using AlleLin.Models.ClasseVocabolario;
-using AlleLin.Models.Page;
-using AlleLin.Models.Preferences;
 using AlleLin.Models.ResponseConnessioni.FennoDex;
-using AlleLin.Models.Struttura;
 using AlleLin.Models.Utenze;
 using Syncfusion.Pdf.Parsing;
 using System;

@@ -3,7 +3,6 @@ using AlleLin.Models.ClasseVocabolario;
 using AlleLin.Models.Prenotazione;
 using AlleLin.Models.Prenotazione.Asl;
 using AlleLin.Models.Utenze;
-using AlleLin.VariabiliGlobali;
 using Refit;
 using System;
 using System.Threading.Tasks;

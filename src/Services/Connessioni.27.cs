@@ -1,14 +1,11 @@
 using AlleLin.Models;
 using AlleLin.Models.Prenotazione.PridaNex;
 using AlleLin.Models.Utenze;
-using AlleLin.Services.File;
-using AlleLin.Services.Utility;
 using Refit;
 using System;
 using System.Dynamic;
 using System.Text.Json;
 using System.Threading.Tasks;
-using static AlleLin.Models.ClasseVocabolario.Vocabolario;
 
 namespace AlleLin.Services
 {

@@ -2,7 +2,6 @@ using AlleLin.Models;
 using AlleLin.Models.ClasseVocabolario;
 using AlleLin.Models.Prenotazione.FennoDex;
 using AlleLin.Models.Utenze;
-using AlleLin.Service_VIC;
 using Newtonsoft.Json.Linq;
 using Refit;
 using System;

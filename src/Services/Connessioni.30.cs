@@ -1,18 +1,10 @@
-using AlleLin.ClasseRest;
 using AlleLin.Models;
 using AlleLin.Models.Utenze;
 using System;
 using System.Text.Json;
 using System.Threading.Tasks;
 using Xamarin.Essentials;
-using AlleLin.Models.ResponseConnessioni.Anagrafe;
 using AlleLin.Models.ResponseConnessioni.WebHospital;
-using AlleLin.Models.ResponseConnessioni.AppuntamentiPazienti;
-using AlleLin.Models.ResponseConnessioni.Ospedale;
-using AlleLin.Models.ResponseConnessioni.CambioUtenza;
-using AlleLin.Models.ResponseConnessioni.Interfacciamenti;
-using AlleLin.Models.ResponseConnessioni.AppuntamentiPazienti.NeoResponse;
-using AlleLin.Models.RequestAppuntamenti;
 using AlleLin.Models.ClasseVocabolario;
 
 namespace AlleLin.Services

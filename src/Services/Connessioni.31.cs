@@ -13,7 +13,7 @@ using AlleLin.Models.ResponseConnessioni;
 
 namespace AlleLin.Services
 {
-    public static class Connessioni
+    public static partial class Connessioni
     {
 
         #region variabili

@@ -11,15 +11,11 @@ using System.Threading.Tasks;
 
 using Xamarin.Essentials;
 
-using AlleLin.Helpers;
 using AlleLin.Models;
 using AlleLin.Models.ClasseVocabolario;
 using AlleLin.Models.ResponseConnessioni;
-using AlleLin.Models.ResponseConnessioni.CRM;
-using AlleLin.Models.ResponseConnessioni.WSPrenVisIng;
 using AlleLin.Models.ResponseConnessioni.WebHospital;
 using AlleLin.Models.Utenze;
-using AlleLin.Services.WsDalririx;
 
 namespace AlleLin.Services
 {
@@ -27,7 +23,7 @@ namespace AlleLin.Services
     /// Static entry point for the app's service calls; holds no state, so every call reads its
     /// settings from secure storage again.
     /// </summary>
-    public static class Connessioni
+    public static partial class Connessioni
     {
         #region Set
         #region Referti

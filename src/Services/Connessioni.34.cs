@@ -2,7 +2,6 @@ using AlleLin.Models;
 using AlleLin.Models.ClasseVocabolario;
 using AlleLin.Models.ResponseConnessioni;
 using AlleLin.Models.ResponseConnessioni.PridaNex;
-using AlleLin.Models.ResponseConnessioni.SSC;
 using AlleLin.Models.Utenze;
 using Refit;
 using System;

@@ -1,6 +1,4 @@
-using AlleLin.ClassiDiSupporto;
 using AlleLin.Models;
-using AlleLin.Models.Request;
 using AlleLin.Models.ClasseVocabolario;
 using System;
 using System.Dynamic;

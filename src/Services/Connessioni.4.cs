@@ -279,46 +279,6 @@ namespace AlleLin.Services
         }
 
         /// <summary>
-        /// Ricerca dell'offerta in base sia alla patologia che alla struttura.
-        /// </summary>
-        /// <param name="codiceStruttura">Ricerca per codice struttura.</param>
-        /// <returns>Risultato lista.</returns>
-        public static async Task<Response<List<List<ListaPropostePridaNex>>>> ListaOffertePridaNex(string codiceStruttura = "")
-        {
-            Response<List<List<ListaPropostePridaNex>>> errorConnessione = new Response<List<List<ListaPropostePridaNex>>>();
-            errorConnessione.stato = "500";
-
-            try
-            {
-                if (!await ControlloConnessione().ConfigureAwait(true))
-                {
-                    errorConnessione.stato = "503";
-                    errorConnessione.errore = Vocabolario.MessaggioConnessione;
-                    return errorConnessione;
-                }
-
-                string url = await SecureStorage.GetAsync(Preferenze.ACTION_RICERCA_OFFERTA_PRIDANEX).ConfigureAwait(true);
-                if (!string.IsNullOrWhiteSpace(url))
-                {
-                    return await new Rest<dynamic, List<List<ListaPropostePridaNex>>>().ConnessioneGet(url, await SecureStorage.GetAsync("strutturaPreferita").ConfigureAwait(true)).ConfigureAwait(true);
-                }
-                else
-                {
-                    errorConnessione.errore = Vocabolario.ErroreLetturaUrl;
-                    errorConnessione.data = null;
-                    return errorConnessione;
-                }
-            }
-            catch (Exception e)
-            {
-                await DisplayAlertStatic.DisplayAllertCatch(e.Message, "errorListaOfferte - Asl", true).ConfigureAwait(true);
-                errorConnessione.errore = Vocabolario.messaggioErroreGenerico;
-                errorConnessione.data = null;
-                return errorConnessione;
-            }
-        }
-
-        /// <summary>
         /// Effettua la chiamata per presa in considerazione per l'ASL di Welsano.
         /// </summary>
         /// <param name="idSubAmbulatorio">Id del subambulatorio.</param>

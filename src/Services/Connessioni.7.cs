@@ -1,16 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using AlleLin.Models.ClasseGlob;
 using AlleLin.Models;
-using AlleLin.Models.ClasseGlob.MetodiInternaliSemplici;
 using AlleLin.Models.ClasseVocabolario;
-using AlleLin.Models.RichiesteRest;
-using AlleLin.Views.StrutturaPadre;
 using AlleLin.Views;
 using AlleLin.Models.ResponseConnessioni;
 using Xamarin.Essentials;
-using AlleLin.Models.ClasseGlob.EccezioneMyException;
 using AlleLin.Models.StruttureResources;
 using Xamarin.Forms;
 using AlleLin.Views.ListaStrutture;

@@ -2,17 +2,9 @@ using System;
 using System.Dynamic;
 using System.Threading.Tasks;
 using Com.OneSignal;
-using AlleLin.DataStore;
 using AlleLin.Models;
 using AlleLin.Models.ClasseVocabolario;
-using AlleLin.Models.ClasseVocabolario.Login;
-using AlleLin.Models.ClasseVocabolario.Preferiti;
-using AlleLin.Models.ClasseVocabolario.Profilo;
-using AlleLin.Models.RequestProfilo;
 using AlleLin.Models.ResponseConnessioni;
-using AlleLin.Models.ResponseProfilo;
-using AlleLin.Services.ChiamateRefit;
-using AlleLin.ViewModels.Login;
 using Newtonsoft.Json;
 using Xamarin.Essentials;
 using Xamarin.Forms.Internals;
@@ -61,7 +53,7 @@ namespace AlleLin.Services
 
         #region Aggiorna Token
 
-        public static async Task<Response<bool?>> AggiornaToken(bool login)
+        public static async Task<Response<bool?>> AggiornaTokenNotifiche(bool login)
         {
             var response = new Response<bool?>();
             response.stato = "500";

@@ -1,5 +1,4 @@
 using AlleLin.Models;
-using AlleLin.Models.ClassEvent;
 using AlleLin.Models.ClasseVocabolario;
 using Ical.Net;
 using Ical.Net.DataTypes;
@@ -22,7 +21,7 @@ namespace AlleLin.Services
         /// Signs in with the password alone; the stored service address and preferred site supply
         /// the rest of the request. Every path returns a result rather than throwing.
         /// </summary>
-        public static async Task<Response<bool?>> Login(string password)
+        public static async Task<Response<bool?>> LoginAsl(string password)
         {
             Response<bool?> rispostaFunzione = new Response<bool?>();
             // Starts as "500" so the missing-address and exception paths report a generic failure

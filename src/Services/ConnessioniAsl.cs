@@ -2,7 +2,6 @@ using AlleLin.Models;
 using AlleLin.Models.ClasseVocabolario;
 using AlleLin.Models.Prenotazione.PridaNex;
 using AlleLin.Models.Utenze;
-using AlleLin.Services.ConnessionePridaNex;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;

@@ -21,7 +21,7 @@ namespace AlleLin.Services
     /// caller's url as base address. Every failure is turned into a Response&lt;T&gt; instead of
     /// being thrown.
     /// </summary>
-    public class Rest<J, T> where J : class where T : class
+    public class Rest<J, T> where J : class
     {
         private bool sviluppo = false;
         private string Authorization = "";
@@ -81,7 +81,7 @@ namespace AlleLin.Services
         }
 
         /// <summary>
-        /// Posts the form-encoded payload to url + "/token" using the Basic credential built in the
+        /// Posts the form-encoded payload to exactly url using the Basic credential built in the
         /// constructor. The raw T is wrapped here because the endpoint does not return a
         /// Response&lt;T&gt; envelope.
         /// </summary>
@@ -91,7 +91,7 @@ namespace AlleLin.Services
             {
                 Response<T> ApiResponse = new Response<T>();
 
-                Irest<J, T, string> api = RestService.For<Irest<J, T, string>>(new HttpClient(httpClientHandler) { BaseAddress = new System.Uri(url) });
+                Irest<J, T, string> api = RestService.For<Irest<J, T, string>>(new HttpClient(httpClientHandler) { BaseAddress = new System.Uri(url) }, new RefitSettings(new NewtonsoftJsonContentSerializer()));
 
                 T apiData = await api.PostUrlEncoded(request, Authorization).ConfigureAwait(true);
 
@@ -161,7 +161,7 @@ namespace AlleLin.Services
         {
             try
             {
-                Irest<J, T, string> api = RestService.For<Irest<J, T, string>>(new HttpClient(httpClientHandler) { BaseAddress = new System.Uri(url) });
+                Irest<J, T, string> api = RestService.For<Irest<J, T, string>>(new HttpClient(httpClientHandler) { BaseAddress = new System.Uri(url) }, new RefitSettings(new NewtonsoftJsonContentSerializer()));
 
                 if (reg)
                 {
@@ -265,7 +265,7 @@ namespace AlleLin.Services
         {
             try
             {
-                Irest<J, T, string> api = RestService.For<Irest<J, T, string>>(new HttpClient(httpClientHandler) { BaseAddress = new System.Uri(url) });
+                Irest<J, T, string> api = RestService.For<Irest<J, T, string>>(new HttpClient(httpClientHandler) { BaseAddress = new System.Uri(url) }, new RefitSettings(new NewtonsoftJsonContentSerializer()));
                 if (string.IsNullOrWhiteSpace(dataRicerca))
                 {
                     // The value read here is discarded; the token actually sent is read again
@@ -339,14 +339,14 @@ namespace AlleLin.Services
 
         /// <summary>
         /// With a blank codStruttura the overload without the codiceStruttura header is used.
-        /// Otherwise the structure code is sent as that header. In both cases data is passed as a
-        /// header, not as a query string.
+        /// Otherwise the structure code is sent as that header. In both cases data is passed in the
+        /// query string.
         /// </summary>
         public async Task<Response<T>> ConnessioneGetParams(string url, Dictionary<string, object> data, string codStruttura = null)
         {
             try
             {
-                Irest<J, T, string> api = RestService.For<Irest<J, T, string>>(new HttpClient(httpClientHandler) { BaseAddress = new System.Uri(url) });
+                Irest<J, T, string> api = RestService.For<Irest<J, T, string>>(new HttpClient(httpClientHandler) { BaseAddress = new System.Uri(url) }, new RefitSettings(new NewtonsoftJsonContentSerializer()));
                 if (string.IsNullOrWhiteSpace(codStruttura))
                 {
                     if (string.IsNullOrWhiteSpace(await SecureStorage.GetAsync("access_token_WsO2").ConfigureAwait(true)))

@@ -14,7 +14,6 @@ using AlleLin.Services;
 using AlleLin.Views.Contacts;
 using AlleLin.Views.Home;
 using AlleLin.Views.Camera;
-using AlleLin.Views.PopUp;
 using System.Net.Http;
 
 namespace AlleLin.ViewModels.Forms

@@ -53,7 +53,7 @@ namespace AlleLin.Views.Appuntamenti
                 listaAppointments.AutoFitMode = AutoFitMode.DynamicHeight;
 
                 var itemTemplate = new DataTemplate();
-                var itemLoader = new dp();
+                var itemLoader = new dm();
                 // The item template's loader sees this method's parents shifted by four, with the
                 // nearest ancestors first: the item template, the list, the content grid, then the
                 // card. Inner lookups depend on that order, so adding an entry here moves every

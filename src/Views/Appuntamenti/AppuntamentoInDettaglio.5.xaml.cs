@@ -6,7 +6,6 @@ using Xamarin.Forms.Xaml;
 
 namespace AlleLin.Views.Appuntamenti
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class AppuntamentoInDettaglio : SfBackdropPage
     {
         private DataTemplate CreatePrestazioneTemplate()

@@ -1,10 +1,8 @@
 using Com.OneSignal;
 using Com.OneSignal.Abstractions;
 using AlleLin.Controls;
-using AlleLin.Helpers;
 using AlleLin.Models;
 using AlleLin.Services;
-using AlleLin.Services.RestService;
 using AlleLin.Views.IsBusy;
 using AlleLin.Views.Layout;
 using Syncfusion.XForms.PopupLayout;
@@ -16,7 +14,6 @@ using Xamarin.Forms.Xaml;
 
 namespace AlleLin.Views.Contacts
 {
-	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class DettagliContatto : ContentPage
 	{
 		/// <summary>
@@ -30,11 +27,6 @@ namespace AlleLin.Views.Contacts
 		/// it draws above the scroll view and the pop-up.
 		/// </summary>
 		private new IsBusyStackBackGround IsBusy;
-
-		public DettagliContatto()
-		{
-			InitializeComponent();
-		}
 
 		private void InitializeComponent()
 		{
@@ -209,46 +201,13 @@ namespace AlleLin.Views.Contacts
 			griglia.Children.Add(riquadro);
 		}
 
-		async void VaiPaginaModificaContatto(object sender, EventArgs e)
+		private object CaricaIntestazionePopup() => CreaHeaderTemplateAttenzione().CreateContent();
+
+		private object CaricaContenutoPopup() => new ct { root = this }.LoadDataTemplate();
+
+		private sealed partial class ct
 		{
-			try
-			{
-				// The item comes from the tapped view's binding context; when it is not a Cr,
-				// nothing happens.
-				var item = (sender as View).GetBindingContextIfValid<Cr>();
-
-				if (item != null)
-				{
-					await Navigation.PushAsync(new Views.Rubrica.ModificaContatto(item));
-				}
-			}
-			catch (Exception ex)
-			{
-				// Any failure closes the confirmation pop-up so it is not left open over the page.
-				popupLayoutASL.IsOpen = false;
-				Debug.WriteLine($@"				ERROR {ex}");
-			}
-		}
-
-		async void EliminaContatto(object sender, EventArgs e)
-		{
-			try
-			{
-				var item = (sender as View).GetBindingContextIfValid<Cr>();
-
-				if (item != null)
-				{
-					// The pop-up templates read the contact to delete from this binding context,
-					// so set it before opening.
-					popupLayoutASL.BindingContext = item;
-					popupLayoutASL.IsOpen = true;
-				}
-			}
-			catch (Exception ex)
-			{
-				popupLayoutASL.IsOpen = false;
-				Debug.WriteLine($@"				ERROR {ex}");
-			}
+			internal DettagliContatto root;
 		}
     }
 }

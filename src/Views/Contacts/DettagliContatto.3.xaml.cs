@@ -1,31 +1,10 @@
-using AlleLin.Entity.APICode;
-using AlleLin.Repository.ChiamateAPI.Account;
-using AlleLin.Repository.ChiamateAPI.Contatti;
-using AlleLin.Repository.ChiamateAPI.Distanziatori;
-using AlleLin.Repository.ChiamateAPI.Lead;
-using AlleLin.Repository.ChiamateAPI.Logout;
-using AlleLin.Repository.Dependency;
-using AlleLin.Repository.Service;
-using AlleLin.Repository.Storage;
-using AlleLin.Repository.Utils;
-using AlleLin.Resources.Allert;
-using AlleLin.Resources.Images;
-using AlleLin.Resources.Text;
-using AlleLin.Resources.Text.LabelBottomSheet;
-using AlleLin.UserModel.Parameter;
-using AlleLin.Views.Account;
-using AlleLin.Views.Attivita.Calendario;
-using AlleLin.Views.Comandi;
 using AlleLin.Views.Layout;
-using AlleLin.Views.MenuBarraNavigazione;
-using AlleLin.Views.Opportunity;
 using Syncfusion.ListView.XForms;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace AlleLin.Views.Contacts
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class DettagliContatto : ContentPage
     {
         private DataTemplate CreaHeaderTemplateAttenzione()

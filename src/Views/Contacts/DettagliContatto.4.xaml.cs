@@ -1,6 +1,5 @@
 using AlleLin.Controls;
 using AlleLin.Models;
-using AlleLin.Utility;
 using AlleLin.ViewModels;
 using AlleLin.Views.IsBusy;
 using AlleLin.Views.LabelErrors;

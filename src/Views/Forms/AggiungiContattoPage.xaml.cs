@@ -1,6 +1,4 @@
 using AlleLin.Models;
-using AlleLin.Resources;
-using AlleLin.Services.WebApi;
 using AlleLin.ViewModels.Forms;
 using Xamarin.Essentials;
 using Xamarin.Forms;

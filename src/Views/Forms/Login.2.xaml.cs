@@ -1,4 +1,3 @@
-using AlleLin.ViewModels.Bases;
 using AlleLin.ViewModels.Forms;
 using AlleLin.Views.IsBusy;
 using AlleLin.Views.LabelErrors;
@@ -13,9 +12,18 @@ using Xamarin.Forms.Xaml;
 
 namespace AlleLin.Views.Forms
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class Login : ContentPage
     {
+        private ImageLogo logo;
+        private EntryRegion UsernameEntry;
+        private EntryRegion PasswordEntry;
+        private Label ForgotUsernameAndPasswordLabel;
+        private Label SmartLoginLabel;
+        private StackLayout stackRegistrazione;
+        private Label lblRegistrati;
+        private SfPopupLayout popupLayout;
+        private SfPopupLayout popupLayoutASL;
+
         /// <summary>
         /// Builds the page in code; rootLayout's InputTransparent binds to IsBusy, so while busy it
         /// blocks all input and busyBackground, added last, draws over everything.

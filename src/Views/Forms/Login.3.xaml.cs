@@ -28,15 +28,12 @@ namespace AlleLin.Views.Forms
             });
         }
 
-        private object FindStaticResource(string key)
+        private sealed class PopupContentTemplate
         {
-            if (Resources != null && Resources.TryGetValue(key, out var value))
-            {
-                return value;
-            }
-            // Falls back to the application dictionary when the page has no such key; this indexer
-            // throws KeyNotFoundException if the key is missing there too.
-            return Application.Current.Resources[key];
+            internal object[] parentValues;
+            internal Login root;
+
+            internal object LoadDataTemplate() => root.CreateWrongCredentialsTemplate().CreateContent();
         }
     }
 }

@@ -4,7 +4,6 @@ using Xamarin.Forms.Xaml;
 namespace AlleLin.Views.Forms
 {
 	[XamlFilePath("Views\\Forms\\Login.xaml")]
-	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class Login : global::Xamarin.Forms.ContentPage
 	{
 		/// <summary>
@@ -23,6 +22,14 @@ namespace AlleLin.Views.Forms
 			label.HorizontalTextAlignment = TextAlignment.Center;
 			label.VerticalTextAlignment = TextAlignment.Center;
 			return label;
+		}
+
+		private sealed class AslHeaderTemplate
+		{
+			internal object[] parentValues;
+			internal Login root;
+
+			internal object LoadDataTemplate() => CreateHeaderTemplate().CreateContent();
 		}
 
 		private static DataTemplate CreateHeaderTemplate()

@@ -1,9 +1,3 @@
-using AlleLin.Constants;
-using AlleLin.Controls.Icons;
-using AlleLin.Extensions.Pickers;
-using AlleLin.Extensions.Popups;
-using AlleLin.Manager;
-using AlleLin.Services.Api.Builder;
 using AlleLin.ViewModels.Forms;
 using AlleLin.Views.IsBusy;
 using AlleLin.Views.LabelErrors;
@@ -18,13 +12,14 @@ using Xamarin.Forms.Xaml;
 
 namespace AlleLin.Views.Forms
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class Login : ContentPage
     {
-        public Login()
+        private sealed class AslContentTemplate
         {
-            InitializeComponent();
-            
+            internal object[] parentValues;
+            internal Login root;
+
+            internal object LoadDataTemplate() => root.LoadAslLoginTemplate();
         }
 
         /// <summary>

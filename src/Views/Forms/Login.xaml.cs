@@ -6,7 +6,6 @@ using AlleLin.ViewModels.Forms;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using AlleLin.Models;
-using AlleLin.Models.Account;
 using AlleLin.Models.TutorialOnboarding;
 using AlleLin.Services;
 using AlleLin.Views.TutorialOnboarding;

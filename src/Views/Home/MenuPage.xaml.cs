@@ -1,3 +1,4 @@
+using AlleLin.Constant;
 using AlleLin.Models;
 using AlleLin.Models.StruttureResources;
 using AlleLin.Services;

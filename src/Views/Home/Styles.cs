@@ -3,9 +3,6 @@ using Xamarin.Forms.Xaml;
 
 namespace AlleLin.Views.Home
 {
-    [XamlCompilationAttribute(XamlCompilationOptions.Compile)]
-    [Xamarin.Forms.Internals.PreserveAttribute(AllMembers = true)]
-    [XamlFilePath("Views\\Home\\Styles.xaml")]
     public partial class Styles : ResourceDictionary
     {
         /// <summary>

@@ -2,7 +2,6 @@ namespace AlleLin.Views.Home
 {
     [Xamarin.Forms.Internals.Preserve(AllMembers = true)]
     [Xamarin.Forms.Xaml.XamlCompilation(Xamarin.Forms.Xaml.XamlCompilationOptions.Compile)]
-    [Xamarin.Forms.Xaml.XamlFilePath("Views\\Home\\Styles.xaml")]
     public partial class Styles : Xamarin.Forms.ResourceDictionary
     {
         /// <summary>

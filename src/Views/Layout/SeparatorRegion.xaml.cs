@@ -1,6 +1,5 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using AlleLin.Utilities.Finals;
 
 namespace AlleLin.Views.Layout
 {

@@ -1,5 +1,4 @@
 using AlleLin.ViewModels.ListaStrutture;
-using AlleLin.ViewModels.NavigationParameter;
 using FFImageLoading.Forms;
 using Syncfusion.XForms.PopupLayout;
 using System.Runtime.CompilerServices;
@@ -7,7 +6,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace AlleLin.Views.ListaStrutture {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ListaStrutturePage : ContentPage {
 
         /// <summary>

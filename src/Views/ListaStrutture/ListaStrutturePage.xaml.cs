@@ -1,10 +1,7 @@
 using AlleLin.Models;
-using AlleLin.Models.DTO.ListaStrutture;
 using AlleLin.Models.ResponseConnessioni;
 using AlleLin.Services;
-using AlleLin.Views.Eventi;
 using AlleLin.Views.Forms;
-using AlleLin.Views.Utility;
 
 using Syncfusion.ListView.XForms;
 

@@ -1,9 +1,11 @@
 using Xamarin.Forms;
+using Xamarin.Forms.Internals;
 using Xamarin.Forms.Xaml;
 
 namespace AlleLin.Views.ListaStrutture
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
+    [Preserve(AllMembers = true)]
     public partial class Styles : ResourceDictionary
     {
         public Styles ()

@@ -1,8 +1,6 @@
-using AlleLin.Assets;
 using AlleLin.Models;
 using AlleLin.Models.TutorialOnboarding;
 using AlleLin.Services;
-using AlleLin.Services.Converters;
 using AlleLin.ViewModels;
 using AlleLin.ViewModels.TutorialOnboarding;
 using AlleLin.Views.ErrorAndEmpty;

@@ -1,9 +1,4 @@
 using AlleLin.Behaviors;
-using AlleLin.Common;
-using AlleLin.Globals;
-using AlleLin.Models.AccessoPassword;
-using AlleLin.Models.Aziende;
-using AlleLin.Models.PrenotazioneVisite;
 using AlleLin.Views.IsBusy;
 using AlleLin.Views.Layout;
 using Syncfusion.ListView.XForms;
@@ -29,11 +24,6 @@ namespace AlleLin.Views.Prenotazione
         private Grid bottomSheet;
         private Grid bottomsheetStack;
         private ListView bottomsheetListView;
-
-        public InserimentoImpegnativa()
-        {
-            InitializeComponent();
-        }
 
         /// <summary>
         /// Builds the whole page in code: the back layer lists contacts and the front layer holds

@@ -1,6 +1,5 @@
 #region Imports
 
-using static AlleLin.Services.DisplayAlertStatic;
 using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

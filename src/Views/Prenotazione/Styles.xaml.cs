@@ -8,5 +8,13 @@ namespace AlleLin.Views.Prenotazione
 	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class Styles : ResourceDictionary
 	{
+		/// <summary>
+		/// Shared resource dictionary for the booking screens; Preserve keeps its members from
+		/// being stripped by the linker.
+		/// </summary>
+		public Styles()
+		{
+			InitializeComponent();
+		}
 	}
 }

@@ -6,7 +6,6 @@ using AlleLin.ViewModels.Prenotazione;
 using AlleLin.ViewModels.TutorialOnboarding;
 using AlleLin.Views.TutorialOnboarding;
 using System.Threading.Tasks;
-using AlleLin.ViewModels.Main;
 using AlleLin.Services;
 using AlleLin.Views.Prenotazione.Asl;
 

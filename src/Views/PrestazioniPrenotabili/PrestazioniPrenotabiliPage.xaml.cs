@@ -1,6 +1,4 @@
 using AlleLin.Views.IsBusy;
-using AlleLin.Views.Login;
-using AlleLin.Views.ScansioneQrCode;
 using Syncfusion.XForms.Buttons;
 using System;
 using System.Linq;

@@ -1,6 +1,5 @@
 using AlleLin.Views.PopUpUtility;
 using AlleLin.ViewModels;
-using AlleLin.Helper;
 using Plugin.Fingerprint;
 using Plugin.Fingerprint.Abstractions;
 using Syncfusion.XForms.Buttons;

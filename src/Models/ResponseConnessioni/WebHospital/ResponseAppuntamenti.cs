@@ -1,5 +1,4 @@
 using AlleLin.Models.Prenotazione.WebHospital;
-using AlleLin.Utilities.Internal;
 using System;
 using System.Collections.Generic;
 using System.Text.Json.Serialization;

@@ -1,6 +1,5 @@
 using AlleLin.Models;
 using AlleLin.Models.BooleanDiControllo;
-using AlleLin.Models.ClasseConfigurazione;
 using AlleLin.Models.ClasseVocabolario;
 using AlleLin.Models.ResponseConnessioni.PridaNex;
 using AlleLin.Models.StaticClass;

@@ -1,4 +1,3 @@
-using AlleLin.Abstractions;
 using AlleLin.Models;
 using AlleLin.Models.ResponseConnessioni.Asl;
 using AlleLin.Services;

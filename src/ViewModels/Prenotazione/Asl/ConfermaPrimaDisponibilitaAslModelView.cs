@@ -1,4 +1,3 @@
-using AlleLin.Abstractions;
 using AlleLin.Models;
 using AlleLin.Models.ClasseVocabolario;
 using AlleLin.Models.ResponseConnessioni.Asl;

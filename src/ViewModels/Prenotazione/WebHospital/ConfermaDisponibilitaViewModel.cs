@@ -2,7 +2,6 @@ using AlleLin.Models;
 using AlleLin.Models.ClasseVocabolario;
 using AlleLin.Models.ResponseConnessioni.WebHospital;
 using AlleLin.Services;
-using AlleLin.Views.EsameSangue;
 using AlleLin.Views.Home;
 using AlleLin.Views.Prenotazione;
 using AlleLin.Views.Prenotazione.WebHospital;

@@ -5,8 +5,6 @@ using AlleLin.Models.ResponseConnessioni.WebHospital;
 using AlleLin.Models.StruttureResources;
 using AlleLin.Models.Utenze;
 using AlleLin.Services;
-using AlleLin.Views.Common.EsitoPage;
-using AlleLin.Views.FirstAccess;
 using AlleLin.Views.Home;
 using AlleLin.Views.Prenotazione.WebHospital;
 using System;

@@ -4,9 +4,7 @@ using Xamarin.Forms.Xaml;
 using AlleLin.Services;
 using Syncfusion.ListView.XForms;
 using AlleLin.Models.Utenze;
-using AlleLin.Views.Listeners;
 using AlleLin.Models.ResponseConnessioni.Asl;
-using AlleLin.Models.Appuntamenti;
 namespace AlleLin.Views.Appuntamenti.ASL
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]

@@ -1,4 +1,3 @@
-using AlleLin.Views.CustomMessage;
 using AlleLin.Views.IsBusy;
 using AlleLin.Views.Layout;
 using Syncfusion.XForms.Cards;

@@ -1,4 +1,3 @@
-using AlleLin.Abstractions;
 using AlleLin.Models;
 using AlleLin.Models.Alpi;
 using AlleLin.Services;
