@@ -11,6 +11,7 @@ using System.Text.Json;
 using AlleLin.Models;
 using AlleLin.Models.ResponseConnessioni;
 using Xamarin.Essentials;
+using ClasseVocabolario = AlleLin.Models.ClasseVocabolario;
 
 namespace AlleLin.Services
 {

@@ -125,8 +125,8 @@ namespace AlleLin.Services
 
                         // A null utente, CodiceFiscale or appuntamento throws and is handled by
                         // the catch block below.
-                        objJ.codiceFiscale = utente.CodiceFiscale.Trim();
-                        objJ.codiceApp = appuntamento.CodImpegnativa;
+                        objJ.codiceFiscale = utente.codiceFiscale.Trim();
+                        objJ.codiceApp = appuntamento.codice_impegnativa;
 
                         Rest<dynamic, string> rest = new Rest<dynamic, string>();
 

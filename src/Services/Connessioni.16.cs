@@ -14,13 +14,7 @@ using Refit;
 using AlleLin.Models.ResponseConnessioni;
 using AlleLin.Models.StaticClass;
 using Syncfusion.Pdf;
-using Syncfusion.Pdf.Graphics;
 using Syncfusion.Pdf.Parsing;
-using Syncfusion.Pdf.Grid;
-using Syncfusion.Drawing;
-using SkiaSharp.Extended.Svg;
-using FFImageLoading.Helpers;
-using SkiaSharp;
 using System.Linq.Expressions;
 
 namespace AlleLin.Services

@@ -23,7 +23,7 @@ namespace AlleLin.Services
         /// <param name="assistito">I dati dell'assistito</param>
         /// <param name="appuntamento">I dati dell'appuntamento da prenotare</param>
         /// <returns>Restituisce una risposta di tipo booleano</returns>
-        public static async Task<Response<bool>> Prenotazione(Utenza assistito, ListAppuntamenti appuntamento)
+        public static async Task<Response<bool>> Prenotazione(Utenza assistito, ResponseAppuntamenti appuntamento)
         {
             // Starts as "500" so the settings-missing path and the exception path both report a
             // failure status without setting it again.

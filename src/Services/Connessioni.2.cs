@@ -11,6 +11,7 @@ using AlleLin.Models.Utenze;
 using AlleLin.StringResources;
 using Xamarin.Essentials;
 using ResponseAppuntamentiPridaNex = AlleLin.Models.ResponseConnessioni.PridaNex.ResponseAppuntamentiPridaNex;
+using BooleanDiControllo = AlleLin.Models.BooleanDiControllo;
 
 namespace AlleLin.Services
 {
@@ -950,7 +951,7 @@ namespace AlleLin.Services
                         // Unlike the rest of the class, this await has no ConfigureAwait(true).
                         // That is the default behaviour anyway, so the continuation still resumes
                         // on the captured context.
-                        return await rest.ConnessionePost(datiSpostamento, urlRicercaDisponibilita, identificativoStruttura, assistito.cellulare, null, false);
+                        return await rest.ConnessionePost(datiSpostamento, urlRicercaDisponibilita, identificativoStruttura, assistito.numeroCellulare, null, false);
                     }
                     else
                     {
@@ -1003,7 +1004,7 @@ namespace AlleLin.Services
                         // booking date.
                         datiSpostamento.dataRicerca = dataRicerca;
                         datiSpostamento.identificativoAmbulatorioNew = appuntamentoNew.identificativoAmbulatorioNew;
-                        return await rest.ConnessionePost(datiSpostamento, urlRicercaDisponibilita, identificativoStruttura, assistito.cellulare, null, false);
+                        return await rest.ConnessionePost(datiSpostamento, urlRicercaDisponibilita, identificativoStruttura, assistito.numeroCellulare, null, false);
                     }
                     else
                     {

@@ -10,6 +10,7 @@ using AlleLin.Models.ResponseConnessioni.FennoDex;
 using AlleLin.Models.Utenze;
 using Refit;
 using Xamarin.Essentials;
+using static AlleLin.Models.ClasseVocabolario.Vocabolario;
 
 namespace AlleLin.Services
 {

@@ -6,6 +6,7 @@ using System;
 using System.Dynamic;
 using System.Text.Json;
 using System.Threading.Tasks;
+using static AlleLin.Models.ClasseVocabolario.Vocabolario;
 
 namespace AlleLin.Services
 {

@@ -370,9 +370,9 @@ namespace AlleLin.Services
                 // call time.
                 ClassePayload Payload = new ClassePayload()
                 {
-                    cf = Assistito.CodiceFiscale,
-                    cognome = Assistito.Cognome,
-                    nome = Assistito.Nome,
+                    cf = Assistito.codiceFiscale,
+                    cognome = Assistito.cognome,
+                    nome = Assistito.nome,
                     codici = condici,
                     app_version = Xamarin.Essentials.AppInfo.Version.ToString()
                 };
@@ -661,9 +661,9 @@ namespace AlleLin.Services
 
                 ClassePayload Payload = new ClassePayload()
                 {
-                    cf = Assistito.CodiceFiscale,
-                    cognome = Assistito.Cognome,
-                    nome = Assistito.Nome,
+                    cf = Assistito.codiceFiscale,
+                    cognome = Assistito.cognome,
+                    nome = Assistito.nome,
                     codici = condici,
                     app_version = Xamarin.Essentials.AppInfo.Version.ToString()
                 };

@@ -93,7 +93,7 @@ namespace AlleLin.Services
                 // The object is posted empty; no field of prestazione is copied into it.
                 dynamic dynamicObject = new System.Dynamic.ExpandoObject();
                 var rest = new Rest<dynamic, string>();
-                return await rest.ConnessionePost(dynamicObject, message, true).ConfigureAwait(true);
+                return await rest.ConnessionePost(dynamicObject, message, reg: true).ConfigureAwait(true);
             }
             else
             {

@@ -27,7 +27,7 @@ namespace AlleLin.Services
         /// <param name="prestazione"></param>
         /// <param name="utente"></param>
         /// <returns></returns>
-        public static async Task<Response<string>> ConnessionePagamento(WebHospital.ResponsePagamenti prestazione, DatiUtenza utente)
+        public static async Task<Response<string>> ConnessionePagamento(Models.ResponseConnessioni.WebHospital.ResponsePagamenti prestazione, DatiUtenza utente)
         {
             // Defaults to "500"; it is returned for a missing URL, a missing facility or a caught
             // exception, and only the offline branch changes it.

@@ -150,9 +150,9 @@ namespace AlleLin.Services
                 {
                     // The password is hashed with SHA-512 on the device before it leaves it, so
                     // the server must compare against the same hash of the account password.
-                    var data = new
+                    var data = new Dictionary<string, object>
                     {
-                        psw = SupportoPass.ConvertPswToSHA512(psw)
+                        { "psw", SupportoPass.ConvertPswToSHA512(psw) }
                     };
 
                     //LIBRERIA CHE EFFETTUA LA RICHIESTA SUL WEBSERVICE 
@@ -301,7 +301,7 @@ namespace AlleLin.Services
                 // These five fields identify the payment: the user by fiscal code and registry id,
                 // the appointment by acceptance id, entity type and SSOL request id.
                 dynamic dataRich = new ExpandoObject();
-                dataRich.codiceFiscale = utente.CodiceFiscale;
+                dataRich.codiceFiscale = utente.codiceFiscale;
                 dataRich.id = utente.IdAnagrafica;
                 dataRich.idAccettazione = prestazione.idAccettazione;
                 dataRich.tipoEntita = prestazione.tipoEntita;
@@ -340,7 +340,7 @@ namespace AlleLin.Services
             if (!String.IsNullOrWhiteSpace(urlCambioOperatore))
             {
                 //LIBRERIA CHE EFFETTUA LA RICHIESTA SUL WEBSERVICE 
-                return await ConnessionePost(new { idAccettazione = idAccettazione, codiceFiscale = utente.CodiceFiscale, email = utente.Email },
+                return await ConnessionePost(new { idAccettazione = idAccettazione, codiceFiscale = utente.codiceFiscale, email = utente.email },
                     urlCambioOperatore, await SecureStorage.GetAsync("strutturaPreferita").ConfigureAwait(true)).ConfigureAwait(true);
             }
             else
@@ -424,7 +424,7 @@ namespace AlleLin.Services
                 if (!String.IsNullOrWhiteSpace(url))
                 {
                     dynamic data = new ExpandoObject();
-                    data.codiceFiscale = utente.CodiceFiscale;
+                    data.codiceFiscale = utente.codiceFiscale;
                     data.id = utente.IdAnagrafica;
                     data.idAccettazione = appuntamento.idAccettazione;
                     data.tipoEntita = appuntamento.tipoEntita;
@@ -529,7 +529,7 @@ namespace AlleLin.Services
             if (!String.IsNullOrWhiteSpace(urlInizializzaPagamento))
             {
                 dynamic data = new ExpandoObject();
-                data.codiceFiscale = utente.CodiceFiscale;
+                data.codiceFiscale = utente.codiceFiscale;
                 data.id = utente.IdAnagrafica;
                 data.idAccettazione = prestazione.idAccettazione;
                 data.tipoEntita = prestazione.tipoEntita;

@@ -15,14 +15,10 @@ using Newtonsoft.Json;
 
 using Xamarin.Essentials;
 
-using PaginaErrore = AlleLin.View.PaginaErrore;
-using PopUp = AlleLin.View.PopUp;
-using RefreshToken = AlleLin.View.RefreshToken;
 using Ical.Net;
 using Syncfusion.XForms.ComboBox;
 using AlleLin.Models.Alpi;
 using Xamarin.Forms.Xaml;
-using SkiaSharp;
 using Xamarin.Forms;
 using Com.OneSignal.Abstractions;
 
@@ -255,7 +251,7 @@ namespace AlleLin.Services
                         // On this branch the doctor filter is passed as the query suffix, so
                         // medico has to be non-null here. A null medico throws, and the catch
                         // below turns that into a 500 response with the generic message.
-                        var response = await str.ConnessioneGet(urlMedici, strutturaPreferita, com: "?idRisorsaEsternaMedico=" + medico.IDRisorsaEsterna).ConfigureAwait(true);
+                        var response = await str.ConnessioneGet(urlMedici + "?idRisorsaEsternaMedico=" + medico.IDRisorsaEsterna, strutturaPreferita).ConfigureAwait(true);
                         return response;
                     }
                     else
@@ -312,7 +308,7 @@ namespace AlleLin.Services
                     // request ends in "&dataRicerca=" with an empty value. For example, IDAgenda
                     // 42 and date "2024-01-10" give "?idAgenda=42&dataRicerca=2024-01-10". A null
                     // prest throws and ends in the catch with status 500.
-                    var response = await str.ConnessioneGet(urlDate, strutturaPreferita, com: "?idAgenda=" + prest.IDAgenda + "&dataRicerca=" + dataRicerca).ConfigureAwait(true);
+                    var response = await str.ConnessioneGet(urlDate + "?idAgenda=" + prest.IDAgenda + "&dataRicerca=" + dataRicerca, strutturaPreferita).ConfigureAwait(true);
                     return response;
                 }
                 else
@@ -420,7 +416,7 @@ namespace AlleLin.Services
                         var body = new AnnullaPrenotazioneALPI
                         {
                             idPrenotazioneNoSogei = appuntamento.PrefissoAgendaRiferimento + appuntamento.CodiceUnivoco,
-                            CodiceFiscale = utente.CodiceFiscale,
+                            CodiceFiscale = utente.codiceFiscale,
                             TipoUtenza = utente.TipoUtenza
                         };
                         var str = new Rest<AnnullaPrenotazioneALPI, string>();

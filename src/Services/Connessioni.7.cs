@@ -11,6 +11,8 @@ using Xamarin.Forms;
 using AlleLin.Views.ListaStrutture;
 using System.Text.Json;
 using Json = System.Text.Json.JsonSerializer;
+using StaticClass = AlleLin.Models.StaticClass;
+using BooleanDiControllo = AlleLin.Models.BooleanDiControllo;
 
 #pragma warning disable 0162
 namespace AlleLin.Services

@@ -5,6 +5,7 @@ using Com.OneSignal;
 using AlleLin.Models;
 using AlleLin.Models.ClasseVocabolario;
 using AlleLin.Models.ResponseConnessioni;
+using AlleLin.ViewModels;
 using Newtonsoft.Json;
 using Xamarin.Essentials;
 using Xamarin.Forms.Internals;
@@ -27,8 +28,8 @@ namespace AlleLin.Services
 
                     if (response.stato.Equals("200"))
                     {
-                        BaseViewModel.TokenConnessione = response.valore.piattaforma;
-                        BaseViewModel.CodFiscaleUtente = response.valore.CF_Paziente;
+                        BaseViewModel.TokenConnessione = response.data.piattaforma;
+                        BaseViewModel.CodFiscaleUtente = response.data.CF_Paziente;
                     }
 
                     return response;

@@ -98,11 +98,11 @@ namespace AlleLin.Services
 
                     if (!String.IsNullOrWhiteSpace(Ricetta))
                     {
-                        // The GET sends an empty body. The facility code and "proposte" travel as
-                        // separate arguments.
+                        // The GET sends an empty body. "proposte" is appended to the address and the
+                        // facility code travels as its header.
                         var dto = "";
                         Rest<dynamic, List<List<ListaPropostePridaNex>>> restClient = new Rest<dynamic, List<List<ListaPropostePridaNex>>>();                   
-                        var response = await restClient.ConnessioneGet(dto, Ricetta, "proposte", codiceStruttura).ConfigureAwait(true);
+                        var response = await restClient.ConnessioneGet(Ricetta + "/proposte", codiceStruttura).ConfigureAwait(true);
                         var risposta = response;
                         return risposta;
                     }

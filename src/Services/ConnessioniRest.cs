@@ -56,7 +56,7 @@ namespace AlleLin.Services
 
                     datiLogin.password = newPassword.Trim();
 
-                    AlleLin.Models.Rest<object, string> rst = new Models.Rest<object, string>();
+                    AlleLin.Services.Rest<object, string> rst = new Services.Rest<object, string>();
 
                     // The result is dynamic, so its runtime type must match Response<string> for
                     // the return to succeed. A mismatch throws inside the try and ends in the

@@ -1,4 +1,5 @@
 using AlleLin.Models;
+using AlleLin.Models.ResponseConnessioni;
 using AlleLin.StringResources;
 using AlleLin.Views.Forms;
 using Refit;
@@ -335,6 +336,15 @@ namespace AlleLin.Services
                 }
                 return errorApiRespone;
             }
+        }
+
+        /// <summary>
+        /// GET of the towns of the province istatProvincia on url, sent as the data parameter
+        /// codIstat; the body and the two flags carry nothing for this request.
+        /// </summary>
+        public Task<Response<List<ResponseComuni>>> ConnessioneGetComuni(J request, bool autenticato, string url, string strutturaPreferita, bool sviluppo, string istatProvincia)
+        {
+            return new Rest<J, List<ResponseComuni>>().ConnessioneGetParams(url, new Dictionary<string, object> { { "codIstat", istatProvincia } }, strutturaPreferita);
         }
 
         /// <summary>

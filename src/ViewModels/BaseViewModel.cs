@@ -10,6 +10,14 @@ namespace AlleLin.ViewModels
     public class BaseViewModel : INotifyPropertyChanged
     {
         public event PropertyChangedEventHandler PropertyChanged;
+        public static string TokenConnessione { get; set; }
+        public static string CodFiscaleUtente { get; set; }
+        private bool isBusy;
+        public bool IsBusy
+        {
+            get { return isBusy; }
+            set { isBusy = value; NotifyPropertyChanged(); }
+        }
         /// <summary>
         /// CallerMemberName supplies the calling member's name, so a property setter can call this
         /// with no argument and still report its own name.

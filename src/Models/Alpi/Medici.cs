@@ -10,6 +10,7 @@ namespace AlleLin.Models.Alpi
         public string codUnitaOperativa { get; set; }
         public string unitaOperativa { get; set; }
         public string matricola { get; set; }
+        public string IDRisorsaEsterna { get; set; }
 
     }
 }

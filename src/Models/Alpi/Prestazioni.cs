@@ -10,6 +10,7 @@ namespace AlleLin.Models.Alpi
         public string codUnitaOp { get; set; }
         public string importo { get; set; }
         public string matricola { get; set; }
+        public string IDAgenda { get; set; }
         public string medico { get; set; }
     }
 }

@@ -17,5 +17,6 @@ namespace AlleLin.Models.BooleanDiControllo
         public static bool IsEnableMedico { get; set; } = false;
         public static bool screening { get; set; } = false;
         public static bool alpi { get; set; } = false;
+        public static bool? maurizioBool { get; set; } = false;
     }
 }

@@ -10,6 +10,7 @@ namespace AlleLin.Models.ClasseVocabolario
         public static string  headerAllert { get; set; } = "Attenzione";
         public static string headerSuccesso{ get; set; } = "Congratulazioni";
         public static string messaggioErroreGenerico { get; set; }  = "Errore generico riavviare l'app";
+        public static string ErroreInesperato { get; set; } = "Errore inaspettato, riprova";
         public static string messaggioSuccesso { get; set; }  = "Operazione riuscita";
         public static string messaggioSuccessoDownload { get; set; } = "PDF scaricato correttamente";
         public static string textHeaderAsl { get; set; } = "Acceso per i servizi ASL";

@@ -6,6 +6,8 @@ namespace AlleLin.Models.ResponseConnessioni
     public class ResponseLogin
     {
         public string token { get; set; }
+        public string piattaforma { get; set; }
+        public string CF_Paziente { get; set; }
         public bool auth { get; set; }
         /// <summary>
         /// Nullable flags default to false, so a flag the backend omits reads as off rather than

@@ -62,6 +62,9 @@ namespace AlleLin.Models.Utenze
         [JsonIgnore]
         public int contAppuntamentiUtente { get; set; }
         public string messaggioAssistitoPresente { get; set; }
+        public bool contattoPrincipale { get; set; }
+        public string IdAnagrafica { get; set; }
+        public string TipoUtenza { get; set; }
 
         [JsonIgnore]
         public string cognomeNome

@@ -68,7 +68,7 @@ namespace AlleLin.ViewModels.Contattaci
             try
             {
                 // Four values joined by single spaces: platform, model, manufacturer, app version.
-                string sistema = DeviceInfo.Platform.ToString()+" " +DeviceInfo.Model + " " + DeviceInfo.Manufacturer + " " + AppInfo.VersionString;
+                string sistema = Xamarin.Essentials.DeviceInfo.Platform.ToString()+" " +Xamarin.Essentials.DeviceInfo.Model + " " + Xamarin.Essentials.DeviceInfo.Manufacturer + " " + AppInfo.VersionString;
 
                 // The body is the message, a blank line, then the device line. A null Messaggio
                 // concatenates as empty, so only the device line is sent.

@@ -1,5 +1,4 @@
 using Plugin.Permissions.Abstractions;
-using Syncfusion.ListView.XForms.Control;
 using Syncfusion.XForms.ProgressBar;
 using System;
 using System.Collections.Generic;

@@ -959,7 +959,7 @@ namespace AlleLin.ViewModels.Forms
             try
             {
                 var permission = await Controllo.Permesso(Permission.Camera).ConfigureAwait(true);
-                if (permission == PermissionStatus.Granted)
+                if (permission == Plugin.Permissions.Abstractions.PermissionStatus.Granted)
                 {
                     var page = new CustomScanPage(this);
                     await Application.Current.MainPage.Navigation.PushAsync(page).ConfigureAwait(true);
@@ -1214,7 +1214,7 @@ namespace AlleLin.ViewModels.Forms
                 Task.Run(async () =>
                 {
                     IsInputPage = true;
-                    var responseRegistrazioe = await Connessioni.ConvertiCodiceFiscale(utente).ConfigureAwait(true);
+                    var responseRegistrazioe = await Connessioni.ConvertiCodiceFiscale(utente, true).ConfigureAwait(true);
                     if (string.IsNullOrWhiteSpace(responseRegistrazioe.errore))
                     {
                         try

@@ -16,6 +16,7 @@ using AlleLin.Views.Pagamenti;
 using AlleLin.Views.Prenotazione;
 using Xamarin.Essentials;
 using Xamarin.Forms;
+using BooleanDiControllo = AlleLin.Models.BooleanDiControllo;
 
 namespace AlleLin.ViewModels.Home
 {

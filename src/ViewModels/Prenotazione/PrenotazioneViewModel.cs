@@ -21,6 +21,7 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
 using Xamarin.Forms;
+using StaticClass = AlleLin.Models.StaticClass;
 
 namespace AlleLin.ViewModels.Prenotazione
 {

@@ -12,7 +12,6 @@ using AlleLin.ViewModels.TutorialOnboarding;
 
 using System.Net.Http;
 using Xamarin.Essentials;
-using Syncfusion.ListView.XForms.Control;
 using Syncfusion.XForms.Backdrop;
 using System.Runtime.CompilerServices;
 using System.Text.Json;

@@ -1,3 +1,4 @@
+using AlleLin.ViewModels;
 using AlleLin.ViewModels.Forms;
 using AlleLin.Views.IsBusy;
 using AlleLin.Views.LabelErrors;

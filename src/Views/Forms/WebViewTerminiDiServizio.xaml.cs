@@ -6,6 +6,7 @@ using AlleLin.Services;
 using AlleLin.Views.Home;
 using Xamarin.Forms.Xaml;
 using Page = Xamarin.Forms.Page;
+using StaticClass = AlleLin.Models.StaticClass;
 
 namespace AlleLin.Views.Forms
 {

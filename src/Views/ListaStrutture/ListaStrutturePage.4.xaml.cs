@@ -9,6 +9,8 @@ using Xamarin.Forms.Xaml;
 namespace AlleLin.Views.ListaStrutture {
     public partial class ListaStrutturePage : ContentPage {
         private sealed partial class StrutturaCellTemplate {
+			internal object[] parentValues;
+
 			/// <summary>
 			/// Builds one row as a ViewCell. Every binding path below resolves against the row's
 			/// own item, except the tap command, which goes through the list view.

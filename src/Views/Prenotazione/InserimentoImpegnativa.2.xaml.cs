@@ -296,7 +296,7 @@ namespace AlleLin.Views.Prenotazione
             griglia.Children.Add(invia);
 
             scorrimento.Content = griglia;
-            layoutRelativo.Children.Add(scorrimento);
+            layoutRelativo.Children.Add(scorrimento, (Constraint)null);
 
             // Pannello a scomparsa per la scelta della nazione
             bottomSheet = new Grid();
@@ -394,7 +394,7 @@ namespace AlleLin.Views.Prenotazione
 
             bottomsheetStack.Children.Add(stackNazioni);
             bottomSheet.Children.Add(bottomsheetStack);
-            layoutRelativo.Children.Add(bottomSheet);
+            layoutRelativo.Children.Add(bottomSheet, (Constraint)null);
             contenitore.Children.Add(layoutRelativo);
 
             var occupato = new IsBusyStackBackGround();

@@ -9,6 +9,29 @@ using Xamarin.Forms.Xaml;
 
 namespace AlleLin.Views.Prenotazione {
     public partial class InserimentoImpegnativa : SfBackdropPage {
+        private object CreaTemplateNazione() => new NazioneItemTemplate { Page = this }.LoadDataTemplate();
+
+        /// <summary>
+        /// Contact row of the back layer: "cognome nome (dataNascita)" over a separator.
+        /// </summary>
+        private object CreaTemplateContatto() {
+            var grid = new Grid();
+            grid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
+            grid.RowDefinitions.Add(new RowDefinition { Height = new GridLength(0.5) });
+            var formatted = new FormattedString();
+            foreach (string parte in new[] { "cognome", " ", "nome", " (", "dataNascita", ")" }) {
+                var span = new Span();
+                if (parte.Trim().Length > 1) span.SetBinding(Span.TextProperty, new Binding(parte));
+                else span.Text = parte;
+                formatted.Spans.Add(span);
+            }
+            grid.Children.Add(new LabelTitoloRegion { FormattedText = formatted, BackgroundColor = Color.White });
+            var separatore = new SeparatorRegion();
+            Grid.SetRow(separatore, 1);
+            grid.Children.Add(separatore);
+            return grid;
+        }
+
         private sealed class NazioneItemTemplate {
             internal InserimentoImpegnativa Page;
 

@@ -1,5 +1,6 @@
 #region Imports
 
+using static AlleLin.Services.DisplayAlertStatic;
 using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

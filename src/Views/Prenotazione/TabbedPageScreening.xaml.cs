@@ -1,6 +1,5 @@
 using System;
 using Xamarin.Forms;
-using Xamarin.Forms.PlatformConfiguration.AndroidSpecific;
 using Xamarin.Forms.Xaml;
 using AlleLin.ViewModels.Prenotazione;
 using AlleLin.ViewModels.TutorialOnboarding;

@@ -8,7 +8,6 @@ using Xamarin.Forms.Xaml;
 
 namespace AlleLin.Views.Settings
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class SettingPage : ContentPage
     {
         private DataTemplate CreateTermsOfServiceTemplate()

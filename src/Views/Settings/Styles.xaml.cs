@@ -138,7 +138,7 @@ namespace AlleLin.Views.Settings
                 {
                     new Setter { Property = SfBorder.BorderColorProperty, Value = new DynamicResource("Gray-300") },
                     new Setter { Property = SfBorder.CornerRadiusProperty, Value = new Thickness(4) },
-                    new Setter { Property = Layout.PaddingProperty, Value = new Thickness(12, 8) },
+                    new Setter { Property = Xamarin.Forms.Layout.PaddingProperty, Value = new Thickness(12, 8) },
                     new Setter { Property = View.MarginProperty, Value = new Thickness(0, 8) },
                     new Setter { Property = SfBorder.BackgroundColorProperty, Value = new DynamicResource("Gray-White") }
                 }

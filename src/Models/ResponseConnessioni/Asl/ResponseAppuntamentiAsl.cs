@@ -23,6 +23,8 @@ namespace AlleLin.Models.ResponseConnessioni.Asl
         public string messaggioSpostamento { get; set; }
         public bool abilitaAnnullamento { get; set; }
         public bool abilitaSpostamento { get; set; }
+        public string data { get; set; }
+        public string codice_impegnativa { get; set; }
 
         /// <summary>
         /// Client-side only and excluded from JSON; it stays DateTime.MinValue until the app sets

@@ -27,6 +27,10 @@ namespace AlleLin.Models.ResponseConnessioni.FennoDex
         public string convenzione { get; set; }
 
         public string importo { get; set; }
+        public string data { get; set; }
+        public string codice_impegnativa { get; set; }
+        public string id_ambulatorio { get; set; }
+        public string data_prenotazione { get; set; }
 
         /// <summary>
         /// Client-only value, excluded from JSON; it is DateTime.MinValue until the app sets it.

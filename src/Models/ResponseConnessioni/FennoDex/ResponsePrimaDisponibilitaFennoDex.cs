@@ -34,6 +34,9 @@ namespace AlleLin.Models.ResponseConnessioni.FennoDex
         /// appuntamenti instead.
         /// </summary>
         public new List<ResponsePrimaDisponibilitaFennoDex> appuntamenti { get; set; }
+        public string identificativoAmbulatorioNew { get; set; }
+        public string identificativoPrimaDispNew { get; set; }
+        public string cellulare { get; set; }
 
         /// <summary>
         /// Hides the base method, so which copy runs depends on the static type. This one fills the

@@ -21,6 +21,11 @@ namespace AlleLin.Models.ResponseConnessioni.PridaNex
         public string idTransazione { get; set; }
           public bool stampaRicevuta { get; set; }
         public string messaggioAnnullamento { get; set; }
+        public string data { get; set; }
+        public string codice_impegnativa { get; set; }
+        public string idAccettazione { get; set; }
+        public string tipoEntita { get; set; }
+        public string idRichiestaSSOL { get; set; }
         public string messaggioSpostamento { get; set; }
         public bool abilitaSpostamento { get; set; }
         public bool abilitaAnnullamento { get; set; }

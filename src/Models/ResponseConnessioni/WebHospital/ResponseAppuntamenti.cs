@@ -40,6 +40,11 @@ namespace AlleLin.Models.ResponseConnessioni.WebHospital
         public string stato { get; set; }
         public string progCedolino { get; set; }
         public string annoPrenotazione { get; set; }
+        public string data { get; set; }
+        public List<ListAppuntamenti> prenotazioni { get; set; }
+        public string codice_impegnativa { get; set; }
+        public string PrefissoAgendaRiferimento { get; set; }
+        public string CodiceUnivoco { get; set; }
 
         /// <summary>
         /// Not read from or written to JSON; the app fills it from the appointment list, and it

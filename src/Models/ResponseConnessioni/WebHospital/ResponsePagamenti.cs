@@ -15,6 +15,9 @@ namespace AlleLin.Models.ResponseConnessioni.WebHospital
         public string tipoDocumento  { get; set; }
         public string annoDocumento { get; set; }
         public string progDocumento { get; set; }
+        public string idAccettazione { get; set; }
+        public string tipoEntita { get; set; }
+        public string idRichiestaSSOL { get; set; }
 
 
     }

@@ -442,7 +442,7 @@ namespace AlleLin.ViewModels.Appuntamenti.ASL
             }
             // The trigger fires 15 hours before each event's start. A single Alarm instance is
             // shared by every event of this calendar.
-            Alarm al = new Alarm { Summary = "Hai un appuntamento domani", Action = "DISPLAY", Trigger = new Trigger(TimeSpan.FromHours(-15)) };
+            Alarm al = new Alarm { Summary = "Hai un appuntamento domani", Action = "DISPLAY", Trigger = new Ical.Net.DataTypes.Trigger(Ical.Net.DataTypes.Duration.FromHours(-15)) };
             if (appuntamento != null)
             {
                 for (int i = 0; i < appuntamento.appuntamenti.Count; i++)

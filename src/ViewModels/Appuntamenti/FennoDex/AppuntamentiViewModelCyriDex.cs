@@ -14,6 +14,8 @@ using System.Linq;
 using System.Threading.Tasks;
 using Xamarin.Essentials;
 using Xamarin.Forms;
+using ClasseVocabolario = AlleLin.Models.ClasseVocabolario;
+using BooleanDiControllo = AlleLin.Models.BooleanDiControllo;
 
 namespace AlleLin.ViewModels.Appuntamenti.FennoDex
 {
@@ -443,7 +445,7 @@ namespace AlleLin.ViewModels.Appuntamenti.FennoDex
             {
                 Summary = "Hai un appuntamento domani",
                 Action = "DISPLAY",
-                Trigger = new Trigger(TimeSpan.FromHours(-15))
+                Trigger = new Ical.Net.DataTypes.Trigger(Ical.Net.DataTypes.Duration.FromHours(-15))
             };
 
             //Aggiungiamo l'evento

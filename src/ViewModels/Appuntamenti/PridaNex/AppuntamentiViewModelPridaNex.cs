@@ -450,7 +450,7 @@ namespace AlleLin.ViewModels.Appuntamenti.PridaNex
             {
                 Summary = "Hai un appuntamento domani",
                 Action = "DISPLAY",
-                Trigger = new Ical.Net.DataTypes.Trigger(TimeSpan.FromHours(-15))
+                Trigger = new Ical.Net.DataTypes.Trigger(Ical.Net.DataTypes.Duration.FromHours(-15))
             };
 
             if (appuntamento != null)

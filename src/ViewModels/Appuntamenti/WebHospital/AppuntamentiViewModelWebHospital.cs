@@ -18,6 +18,7 @@ using Ical.Net.CalendarComponents;
 using Syncfusion.ListView.XForms;
 using Xamarin.Essentials;
 using Xamarin.Forms;
+using BooleanDiControllo = AlleLin.Models.BooleanDiControllo;
 
 namespace AlleLin.ViewModels.Appuntamenti.WebHospital
 {
@@ -637,7 +638,7 @@ namespace AlleLin.ViewModels.Appuntamenti.WebHospital
             {
                 Summary = "Hai un appuntamento domani",
                 Action = "DISPLAY",
-                Trigger = new Ical.Net.DataTypes.Trigger(new TimeSpan(-15, 0, 0))
+                Trigger = new Ical.Net.DataTypes.Trigger(Ical.Net.DataTypes.Duration.FromHours(-15))
             };
 
 
@@ -665,7 +666,7 @@ namespace AlleLin.ViewModels.Appuntamenti.WebHospital
                             Start = new Ical.Net.DataTypes.CalDateTime(Convert.ToDateTime(DateTime.ParseExact(appuntamento.appuntamenti[c].dataAppuntamento + " " + appuntamento.appuntamenti[c].oraAppuntamento, "dd/MM/yyyy HH:mm", StaticVariable.cultureInfo))),
                             End = new Ical.Net.DataTypes.CalDateTime(Convert.ToDateTime(DateTime.ParseExact(appuntamento.appuntamenti[c].dataAppuntamento + " " + appuntamento.appuntamenti[c].oraAppuntamento, "dd/MM/yyyy HH:mm", StaticVariable.cultureInfo))).AddHours(1),
                             Uid = Guid.NewGuid().ToString(),
-                            Duration = TimeSpan.FromHours(1)
+                            Duration = Ical.Net.DataTypes.Duration.FromHours(1)
                         });
                     }
                     else
@@ -682,7 +683,7 @@ namespace AlleLin.ViewModels.Appuntamenti.WebHospital
                             Start = new Ical.Net.DataTypes.CalDateTime(Convert.ToDateTime(DateTime.ParseExact(appuntamento.appuntamenti[c].dataAppuntamento, "dd/MM/yyyy", StaticVariable.cultureInfo))),
                             End = new Ical.Net.DataTypes.CalDateTime(Convert.ToDateTime(DateTime.ParseExact(appuntamento.appuntamenti[c].dataAppuntamento, "dd/MM/yyyy", StaticVariable.cultureInfo))),
                             Uid = Guid.NewGuid().ToString(),
-                            Duration = TimeSpan.FromHours(1)
+                            Duration = Ical.Net.DataTypes.Duration.FromHours(1)
                         });
                     }
                 }

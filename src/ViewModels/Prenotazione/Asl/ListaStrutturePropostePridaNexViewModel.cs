@@ -97,13 +97,13 @@ namespace AlleLin.ViewModels.Prenotazione.Asl
 						}
 						else
 						{
-							var alert = await DisplayAlertStatic.DisplayAllertMessage(Models.ClasseVocabolario.Vocabolario.messaggioNessunaPrestazione).ConfigureAwait(true);
+							await DisplayAlertStatic.DisplayAllertMessage(Models.ClasseVocabolario.Vocabolario.messaggioNessunaPrestazione).ConfigureAwait(true);
 						}
 						IsBusy = false;
 					}
 					else
 					{
-						var alert = await DisplayAlertStatic.DisplayAllertMessage(response.errore).ConfigureAwait(true);
+						await DisplayAlertStatic.DisplayAllertMessage(response.errore).ConfigureAwait(true);
 					}
 					// Reached on both the success and error branches, so the busy flag is cleared
 					// whichever way the response went.

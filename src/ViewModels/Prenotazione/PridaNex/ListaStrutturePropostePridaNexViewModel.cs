@@ -92,13 +92,13 @@ namespace AlleLin.ViewModels.Prenotazione.PridaNex
 						}
 						else
 						{
-							var alert = await DisplayAlertStatic.DisplayAllertMessage(Models.ClasseVocabolario.Vocabolario.messaggioNessunaPrestazione).ConfigureAwait(true);
+							await DisplayAlertStatic.DisplayAllertMessage(Models.ClasseVocabolario.Vocabolario.messaggioNessunaPrestazione).ConfigureAwait(true);
 						}
 						IsBusy = false;
 					}
 					else
 					{
-						var alert = await DisplayAlertStatic.DisplayAllertMessage(response.errore).ConfigureAwait(true);
+						await DisplayAlertStatic.DisplayAllertMessage(response.errore).ConfigureAwait(true);
 					}
 					// Runs on both branches, so an error response also clears the busy flag.
 					IsBusy = false;

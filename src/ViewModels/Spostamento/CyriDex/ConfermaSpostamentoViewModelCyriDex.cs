@@ -7,7 +7,6 @@ using AlleLin.StringResources;
 using AlleLin.ViewModels.Prenotazione.FennoDex;
 using AlleLin.Views;
 using AlleLin.Views.Home;
-using Syncfusion.SfPopupLayout.XForms;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -7,7 +7,6 @@ using AlleLin.ViewModels.Prenotazione.WebHospital;
 using AlleLin.Views;
 using AlleLin.Views.Contacts;
 using AlleLin.Views.Home;
-using Syncfusion.SfPopupLayout.XForms;
 using System;
 using System.Collections.ObjectModel;
 using System.Threading.Tasks;

@@ -1,6 +1,5 @@
 namespace AlleLin.Views.Appuntamenti.WebHospital
 {
-    [Xamarin.Forms.Xaml.XamlFilePath("Views\\Appuntamenti\\WebHospital\\Styles.xaml")]
     [Xamarin.Forms.Xaml.XamlCompilation(Xamarin.Forms.Xaml.XamlCompilationOptions.Compile)]
     [Xamarin.Forms.Internals.Preserve(AllMembers = true)]
     public partial class Styles : Xamarin.Forms.ResourceDictionary

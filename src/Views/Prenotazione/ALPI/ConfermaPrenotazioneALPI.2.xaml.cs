@@ -1,3 +1,4 @@
+using AlleLin.Views.CustomMessage;
 using AlleLin.Views.IsBusy;
 using AlleLin.Views.Layout;
 using Syncfusion.XForms.Cards;
@@ -7,8 +8,6 @@ using Xamarin.Forms.Xaml;
 
 namespace AlleLin.Views.Prenotazione.ALPI
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
-    [XamlFilePath("Views\\Prenotazione\\ALPI\\ConfermaPrenotazioneALPI.xaml")]
     public partial class ConfermaPrenotazioneALPI : ContentPage
     {
         public ConfermaPrenotazioneALPI()

@@ -9,11 +9,6 @@ namespace AlleLin.Views.Prenotazione.ALPI
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ConfermaPrenotazioneALPI : ContentPage
     {
-        public ConfermaPrenotazioneALPI()
-        {
-            InitializeComponent();
-        }
-
         protected override void OnAppearing()
         {
             base.OnAppearing();

@@ -1,0 +1,9 @@
+namespace AlleLin.Models
+{
+    /// <summary>
+    /// Request of the fingerprint login.
+    /// </summary>
+    public class Fingerprint
+    {
+    }
+}

@@ -1,0 +1,80 @@
+// Start of the app as the tests drive it: the backend stand-in in-process, the app on the phone
+// stand-in, a freshly installed phone (empty storage) for each test.
+using System;
+using System.Linq;
+using System.Reflection;
+using AlleLin.Host;
+using Backend;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.Extensions.DependencyInjection;
+using Platform;
+using Xamarin.Essentials;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace AlleLin.Tests
+{
+    public abstract class AppTest : IDisposable
+    {
+        private static bool telefono;
+        protected readonly WebApplication Backend;
+
+        protected State Stato => Backend.Services.GetRequiredService<State>();
+
+        protected AppTest()
+        {
+            if (!telefono)
+            {
+                Phone.Init();
+                Head.Register();
+                telefono = true;
+            }
+            StandInStorage.UseMemory();
+            // The app's static state starts as in a new process: defaults, then the static initializers.
+            foreach (Type tipo in typeof(AlleLin.App).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters))
+            {
+                foreach (FieldInfo campo in tipo.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).Where(f => !f.IsLiteral && !f.IsInitOnly))
+                    campo.SetValue(null, null);
+                tipo.TypeInitializer?.Invoke(null, null);
+            }
+            Backend = BackendServer.Start();
+        }
+
+        /// <summary>
+        /// Starts the app as the phone does: new App() and its start.
+        /// </summary>
+        protected static void Avvia() => Head.Start();
+
+        /// <summary>
+        /// Waits for the text on the screen, allowing the phone's permission questions on the way.
+        /// </summary>
+        protected static void Attendi(string testo, int secondi = 20)
+        {
+            DateTime fine = DateTime.Now.AddSeconds(secondi);
+            while (DateTime.Now < fine)
+            {
+                if (Phone.PendingAlert?.Title.StartsWith("Allow AlleLin") == true)
+                    Phone.Answer("Allow");
+                else if (Phone.WaitForText(testo, TimeSpan.FromMilliseconds(300)) && Phone.WaitIdle() && Phone.PendingAlert?.Title.StartsWith("Allow AlleLin") != true)
+                    return;
+            }
+            Assert.Fail("not on the screen: " + testo + "\n" + Phone.Screen);
+        }
+
+        protected static void Accedi(string username = "mario.rossi", string password = "Password1!")
+        {
+            Avvia();
+            Attendi("Accedi");
+            Phone.Do("type Username " + username);
+            Phone.Do("type Password " + password);
+            Phone.Do("tap Accedi");
+        }
+
+        public void Dispose()
+        {
+            Backend.StopAsync().GetAwaiter().GetResult();
+            Backend.DisposeAsync().AsTask().GetAwaiter().GetResult();
+        }
+    }
+}
