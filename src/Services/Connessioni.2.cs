@@ -431,7 +431,7 @@ namespace AlleLin.Services
                 {
                     if (!string.IsNullOrWhiteSpace(identificativoStruttura))
                     {
-                        var rest = new Rest<DatiCedolinoPridaNex, bool>();
+                        var rest = new Rest<DatiCedolinoPridaNex, string>();
                         // This body object is filled but never sent. The request below is a GET
                         // that carries the same three values in the query string.
                         DatiCedolinoPridaNex datiImpegnativa = new DatiCedolinoPridaNex();
@@ -442,7 +442,7 @@ namespace AlleLin.Services
                         // contattoPrincipale is rendered with its default ToString, so a bool
                         // becomes "True" or "False". An example result is
                         // "…?codImpegnativa=X&isContatto=True&codiceFiscale=Y".
-                        return await rest.ConnessioneGet(urlScaricaCedolino + "?codImpegnativa=" + appuntamento.codice_impegnativa + "&isContatto=" + assistito.contattoPrincipale + "&codiceFiscale=" + assistito.codiceFiscale, identificativoStruttura, "").ConfigureAwait(true);
+                        return await DownloadPdf.Salva(rest.ConnessioneGet(urlScaricaCedolino + "?codImpegnativa=" + appuntamento.codice_impegnativa + "&isContatto=" + assistito.contattoPrincipale + "&codiceFiscale=" + assistito.codiceFiscale, identificativoStruttura, "")).ConfigureAwait(true);
                     }
                     else
                     {
@@ -588,12 +588,12 @@ namespace AlleLin.Services
                     {
                         // The ASL receipt reuses the Welsano body type. As in the Welsano
                         // method, the object is filled but only the query string is sent.
-                        var rest = new Rest<DatiCedolinoPridaNex, bool>();
+                        var rest = new Rest<DatiCedolinoPridaNex, string>();
                         DatiCedolinoPridaNex datiImpegnativa = new DatiCedolinoPridaNex();
                         datiImpegnativa.contatto_principale = assistito.contattoPrincipale;
                         datiImpegnativa.codiceFiscale = assistito.codiceFiscale;
                         datiImpegnativa.codiceImpegnativa = appuntamento.codice_impegnativa;
-                        return await rest.ConnessioneGet(urlScaricaCedolino + "?codImpegnativa=" + appuntamento.codice_impegnativa + "&isContatto=" + assistito.contattoPrincipale + "&codiceFiscale=" + assistito.codiceFiscale, identificativoStruttura, "").ConfigureAwait(true);
+                        return await DownloadPdf.Salva(rest.ConnessioneGet(urlScaricaCedolino + "?codImpegnativa=" + appuntamento.codice_impegnativa + "&isContatto=" + assistito.contattoPrincipale + "&codiceFiscale=" + assistito.codiceFiscale, identificativoStruttura, "")).ConfigureAwait(true);
                     }
                     else
                     {
@@ -737,12 +737,12 @@ namespace AlleLin.Services
                 {
                     if (!string.IsNullOrWhiteSpace(identificativoStruttura))
                     {
-                        var rest = new Rest<DatiCedolinoPridaNex, bool>();
+                        var rest = new Rest<DatiCedolinoPridaNex, string>();
                         DatiCedolinoPridaNex datiImpegnativa = new DatiCedolinoPridaNex();
                         datiImpegnativa.contatto_principale = assistito.contattoPrincipale;
                         datiImpegnativa.codiceFiscale = assistito.codiceFiscale;
                         datiImpegnativa.codiceImpegnativa = appuntamento.codice_impegnativa;
-                        return await rest.ConnessioneGet(urlScaricaCedolino + "?codImpegnativa=" + appuntamento.codice_impegnativa + "&isContatto=" + assistito.contattoPrincipale + "&codiceFiscale=" + assistito.codiceFiscale, identificativoStruttura, "").ConfigureAwait(true);
+                        return await DownloadPdf.Salva(rest.ConnessioneGet(urlScaricaCedolino + "?codImpegnativa=" + appuntamento.codice_impegnativa + "&isContatto=" + assistito.contattoPrincipale + "&codiceFiscale=" + assistito.codiceFiscale, identificativoStruttura, "")).ConfigureAwait(true);
                     }
                     else
                     {
@@ -890,12 +890,12 @@ namespace AlleLin.Services
                 {
                     if (!string.IsNullOrWhiteSpace(identificativoStruttura))
                     {
-                        var rest = new Rest<DatiCedolinoPridaNex, bool>();
+                        var rest = new Rest<DatiCedolinoPridaNex, string>();
                         DatiCedolinoPridaNex datiImpegnativa = new DatiCedolinoPridaNex();
                         datiImpegnativa.contatto_principale = assistito.contattoPrincipale;
                         datiImpegnativa.codiceFiscale = assistito.codiceFiscale;
                         datiImpegnativa.codiceImpegnativa = appuntamento.codice_impegnativa;
-                        return await rest.ConnessioneGet(urlScaricaCedolino + "?codImpegnativa=" + appuntamento.codice_impegnativa + "&isContatto=" + assistito.contattoPrincipale + "&codiceFiscale=" + assistito.codiceFiscale, identificativoStruttura, "").ConfigureAwait(true);
+                        return await DownloadPdf.Salva(rest.ConnessioneGet(urlScaricaCedolino + "?codImpegnativa=" + appuntamento.codice_impegnativa + "&isContatto=" + assistito.contattoPrincipale + "&codiceFiscale=" + assistito.codiceFiscale, identificativoStruttura, "")).ConfigureAwait(true);
                     }
                     else
                     {

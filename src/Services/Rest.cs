@@ -266,7 +266,8 @@ namespace AlleLin.Services
         {
             try
             {
-                Irest<J, T, string> api = RestService.For<Irest<J, T, string>>(new HttpClient(httpClientHandler) { BaseAddress = new System.Uri(url) }, new RefitSettings(new NewtonsoftJsonContentSerializer()));
+                // RFC 3986 resolution keeps a query written in url (…?codImpegnativa=…) on the request.
+                Irest<J, T, string> api = RestService.For<Irest<J, T, string>>(new HttpClient(httpClientHandler) { BaseAddress = new System.Uri(url) }, new RefitSettings(new NewtonsoftJsonContentSerializer()) { UrlResolution = UrlResolutionMode.Rfc3986 });
                 if (string.IsNullOrWhiteSpace(dataRicerca))
                 {
                     // The value read here is discarded; the token actually sent is read again

@@ -250,16 +250,16 @@ namespace Backend.Routes
             Cup.On(api, s, "POST", "annulla", 0, annulla);
             Cup.On(api, s, "POST", "annullaImpegnativa", 0, annulla);
 
-            // ?codImpegnativa=&isContatto=&codiceFiscale=: the app reads a bool (receipt sent to the account's e-mail).
+            // ?codImpegnativa=&isContatto=&codiceFiscale=: the booking receipt as base64 PDF text.
             Cup.On(api, s, "GET", "cedolino", 0, (c, req, b) =>
             {
                 if (Cup.Estraneo(c, req, req.Query["codiceFiscale"]) is IResult no) return no;
                 var p = Trova(c, req, req.Query["codiceFiscale"], req.Query["codImpegnativa"]);
                 if (p == null) return Api.Refuse($"Prenotazione {req.Query["codImpegnativa"]} non trovata");
                 if (p.tipo == "L") return Api.Refuse("Il cedolino non è previsto per le visite in libera professione");
-                string email = new[] { Cup.Str(Cup.Persona(c, p.codiceFiscale), "email"), p.email, Cup.Str(Cup.Chi(c, req).utente, "email") }.FirstOrDefault(e => !string.IsNullOrWhiteSpace(e));
-                Console.WriteLine($"[backend] cedolino della prenotazione {p.id} inviato a {email}");
-                return Api.Ok(true);
+                return Api.Ok(Convert.ToBase64String(Payments.Pdf(new[] { "Cedolino di prenotazione", s.Struttura(p.struttura)?.descrizione, $"Prenotazione {p.id} del {p.prenotata}",
+                    $"Assistito: {p.nome} {p.cognome} - {p.codiceFiscale}", "Impegnativa: " + p.nre }
+                    .Concat(p.appuntamenti.Select(x => $"{Cup.Ag(c, x.agenda)?.desPrestazione}: {x.quando}, {Cup.Ag(c, x.agenda)?.desReparto}")).ToArray())));
             });
 
             // WebHospital move: first/next free slot for the same service, book the new one, then release the old one.
@@ -314,14 +314,14 @@ namespace Backend.Routes
                 if (Cup.Estraneo(c, req, cf) is IResult no) return no;
                 var x = Cup.Sess(c, req);
                 var p = c.d.appuntamenti.Where(p => p.struttura == Api.Struttura(req) && string.Equals(p.codiceFiscale, cf, StringComparison.OrdinalIgnoreCase) && p.tipo == "S"
-                                                   && (amb == null || p.appuntamenti.Any(a => a.agenda == amb))).OrderBy(Cup.Primo).FirstOrDefault();
+                                                   && p.appuntamenti.Any(a => a.agenda == amb)).OrderBy(Cup.Primo).FirstOrDefault();
                 if (p == null) return Api.Refuse("Appuntamento da spostare non trovato");
                 if (!Cup.Modificabile(p)) return Api.Refuse(Cup.Entro48);
                 var dal = Cup.Data(Cup.Str(b, "dataRicerca"));
                 DateTime? dopo = null;
                 if (x?.mPren == p && x.mProp != null && dal == null && Cup.Str(b, "dataRicerca") != null) dopo = x.mProp.Value.t;
                 else if (dal != null && dal <= DateTime.Today) dal = null;
-                if (x?.mPren != p) { x = Nuova(c, req); x.mPren = p; x.mApp = p.appuntamenti.FirstOrDefault(a => amb == null || a.agenda == amb); }
+                if (x?.mPren != p) { x = Nuova(c, req); x.mPren = p; x.mApp = p.appuntamenti.First(a => a.agenda == amb); }
                 var cur = Cup.Ag(c, x.mApp.agenda);
                 var slot = Cup.Primo(c.d.disponibilita.Where(a => a.struttura == p.struttura && a.prestazione == cur.prestazione), dopo, dal);
                 if (slot == null) return Api.Ok(new List<object>());
@@ -355,8 +355,6 @@ namespace Backend.Routes
                 p.operatore = null; p.email = Cup.Str(b, "email") ?? p.email;
                 return Api.Ok($"La prenotazione {codice} è ora visibile tra gli appuntamenti di {p.nome} {p.cognome}");
             });
-            // The example picture of where the booking code is printed.
-            Cup.On(api, s, "GET", "immagineIdOperatore", 0, (c, req, b) => Api.Ok($"{req.Scheme}://{req.Host}/immagini/codice-prenotazione.png"));
         }
 
         static Pratica Nuova(Ctx c, HttpRequest req) { var x = new Pratica(); c.pratiche[Cup.Caller(req)] = x; return x; }

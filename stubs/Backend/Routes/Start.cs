@@ -34,6 +34,8 @@ namespace Backend.Routes
             });
         }
 
-        static Dictionary<string, string> Dictionary(HttpRequest req, string[] keys) => keys.ToDictionary(k => k, k => Api.Url(req, k));
+        // immagineIdOperatore is the example picture itself (the app shows it as an image).
+        static Dictionary<string, string> Dictionary(HttpRequest req, string[] keys) =>
+            keys.ToDictionary(k => k, k => k == "immagineIdOperatore" ? $"{req.Scheme}://{req.Host}/immagini/codice-prenotazione.png" : Api.Url(req, k));
     }
 }

@@ -60,6 +60,8 @@ namespace AlleLin.Models.ResponseConnessioni.FennoDex
             stampaRicevuta = app.stampaRicevuta;
             messaggioAnnullamento = app.messaggioAnnullamento;
             messaggioSpostamento = app.messaggioSpostamento;
+            id_ambulatorio = app.id_ambulatorio;
+            data_prenotazione = app.data_prenotazione;
 
             // A new list, so appending never alters app's appointments.
             appuntamenti = new List<ListAppuntamentiCyriDex>();

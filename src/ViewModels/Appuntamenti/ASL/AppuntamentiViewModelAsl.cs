@@ -455,7 +455,7 @@ namespace AlleLin.ViewModels.Appuntamenti.ASL
                         Status = "CONFIRMED",
                         Alarms = { al },
                         Location = appuntamento.appuntamenti[i].ambulatorio.ubicazioneStruttura + ", " + Models.StruttureResources.StruttureResources.strutturaPreferita.nomeStruttura,
-                        Created = new CalDateTime(DateTime.Now),
+                        Created = new CalDateTime(DateTime.UtcNow),
                         Description = appuntamento.appuntamenti[i].desPrestazione,
                         Start = new CalDateTime(Convert.ToDateTime(appuntamento.appuntamenti[i].dataAppuntamento, Models.StaticClass.StaticVariable.cultureInfo)),
                         Uid = Guid.NewGuid().ToString()

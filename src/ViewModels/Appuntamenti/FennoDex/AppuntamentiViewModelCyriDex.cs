@@ -459,7 +459,7 @@ namespace AlleLin.ViewModels.Appuntamenti.FennoDex
                         Class = "PUBLIC",
                         Status = "CONFIRMED",
                         Alarms = { prom },
-                        Created = new CalDateTime(DateTime.Now),
+                        Created = new CalDateTime(DateTime.UtcNow),
                         Description = appuntamento.appuntamenti[i].desPrestazione + " " + appuntamento.appuntamenti[i].ambulatorio.ubicazioneStruttura,
                         Start = new CalDateTime(Convert.ToDateTime(appuntamento.appuntamenti[i].dataAppuntamento, StaticVariable.cultureInfo)),
                         Uid = Guid.NewGuid().ToString()

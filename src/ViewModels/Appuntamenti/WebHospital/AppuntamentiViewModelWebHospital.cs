@@ -661,12 +661,11 @@ namespace AlleLin.ViewModels.Appuntamenti.WebHospital
                             Status = "CONFIRMED",
                             Alarms = { alarm },
                             Location = appuntamento.appuntamenti[c].reparto.ubicazioneReparto + ", " + StruttureResources.strutturaPreferita.nomeStruttura,
-                            Created = new Ical.Net.DataTypes.CalDateTime(DateTime.Now),
+                            Created = new Ical.Net.DataTypes.CalDateTime(DateTime.UtcNow),
                             Description = appuntamento.appuntamenti[c].desPrestazione + " " + appuntamento.appuntamenti[c].reparto.desReparto,
                             Start = new Ical.Net.DataTypes.CalDateTime(Convert.ToDateTime(DateTime.ParseExact(appuntamento.appuntamenti[c].dataAppuntamento + " " + appuntamento.appuntamenti[c].oraAppuntamento, "dd/MM/yyyy HH:mm", StaticVariable.cultureInfo))),
                             End = new Ical.Net.DataTypes.CalDateTime(Convert.ToDateTime(DateTime.ParseExact(appuntamento.appuntamenti[c].dataAppuntamento + " " + appuntamento.appuntamenti[c].oraAppuntamento, "dd/MM/yyyy HH:mm", StaticVariable.cultureInfo))).AddHours(1),
-                            Uid = Guid.NewGuid().ToString(),
-                            Duration = Ical.Net.DataTypes.Duration.FromHours(1)
+                            Uid = Guid.NewGuid().ToString()
                         });
                     }
                     else
@@ -678,12 +677,11 @@ namespace AlleLin.ViewModels.Appuntamenti.WebHospital
                             Status = "CONFIRMED",
                             Alarms = { alarm },
                             Location = appuntamento.appuntamenti[c].reparto.ubicazioneReparto + ", " + StruttureResources.strutturaPreferita.nomeStruttura,
-                            Created = new Ical.Net.DataTypes.CalDateTime(DateTime.Now),
+                            Created = new Ical.Net.DataTypes.CalDateTime(DateTime.UtcNow),
                             Description = appuntamento.appuntamenti[c].desPrestazione + " " + appuntamento.appuntamenti[c].reparto.desReparto,
                             Start = new Ical.Net.DataTypes.CalDateTime(Convert.ToDateTime(DateTime.ParseExact(appuntamento.appuntamenti[c].dataAppuntamento, "dd/MM/yyyy", StaticVariable.cultureInfo))),
                             End = new Ical.Net.DataTypes.CalDateTime(Convert.ToDateTime(DateTime.ParseExact(appuntamento.appuntamenti[c].dataAppuntamento, "dd/MM/yyyy", StaticVariable.cultureInfo))),
-                            Uid = Guid.NewGuid().ToString(),
-                            Duration = Ical.Net.DataTypes.Duration.FromHours(1)
+                            Uid = Guid.NewGuid().ToString()
                         });
                     }
                 }
