@@ -53,7 +53,7 @@ namespace AlleLin.Host
     {
         public async Task SaveAndView(string filename, string contentType, MemoryStream stream, PDFOpenContext context)
         {
-            var folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "AlleLin", "Downloads");
+            var folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "AlleLin", "Downloads");
             Directory.CreateDirectory(folder);
             var path = Path.Combine(folder, filename);
             await File.WriteAllBytesAsync(path, stream.ToArray());

@@ -29,7 +29,7 @@ namespace Platform
         public string GetMD5Hash(string input) => Convert.ToHexString(MD5.HashData(Encoding.UTF8.GetBytes(input))).ToLowerInvariant();
         public Color GetNamedColor(string name) => Color.Default;
         public Task<Stream> GetStreamAsync(Uri uri, CancellationToken cancellationToken) => http.GetStreamAsync(uri, cancellationToken);
-        public IIsolatedStorageFile GetUserStoreForApplication() => throw new NotSupportedException("no isolated storage on the phone stand-in");
+        public IIsolatedStorageFile GetUserStoreForApplication() => new AppStore();
         public void OpenUriAction(Uri uri) => Phone.Show("OPEN URL: " + uri);
         public void QuitApplication() { Phone.Show("(the app closed itself)"); Phone.Quit = true; }
         public SizeRequest GetNativeSize(VisualElement view, double widthConstraint, double heightConstraint) =>
@@ -109,5 +109,20 @@ namespace Platform
             else Phone.InvokeAsync(() => d(state)).GetAwaiter().GetResult();
         }
         public override SynchronizationContext CreateCopy() => this;
+    }
+
+    // The app's private storage (Xamarin.Forms keeps its downloaded-image cache there): a folder
+    // under the system's temporary files.
+    class AppStore : IIsolatedStorageFile
+    {
+        static readonly string Root = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "AlleLin-store")).FullName;
+        static string Full(string path) => Path.Combine(Root, path);
+
+        public Task CreateDirectoryAsync(string path) { Directory.CreateDirectory(Full(path)); return Task.CompletedTask; }
+        public Task<bool> GetDirectoryExistsAsync(string path) => Task.FromResult(Directory.Exists(Full(path)));
+        public Task<bool> GetFileExistsAsync(string path) => Task.FromResult(File.Exists(Full(path)));
+        public Task<DateTimeOffset> GetLastWriteTimeAsync(string path) => Task.FromResult(new DateTimeOffset(File.GetLastWriteTimeUtc(Full(path))));
+        public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access) => Task.FromResult<Stream>(new FileStream(Full(path), mode, access));
+        public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access, FileShare share) => Task.FromResult<Stream>(new FileStream(Full(path), mode, access, share));
     }
 }

@@ -67,6 +67,12 @@ namespace Syncfusion.SfRotator.XForms
             var template = ItemTemplate is DataTemplateSelector selector ? selector.SelectTemplate(item, this) : ItemTemplate;
             if (!(template?.CreateContent() is View view)) return item as View;
             view.BindingContext = item;
+            // A template that is only a presenter shows the view it presents; the rotator shows that view.
+            if (view is ContentPresenter presenter && presenter.Content is View shown)
+            {
+                presenter.Content = null;
+                return shown;
+            }
             return view;
         }
     }

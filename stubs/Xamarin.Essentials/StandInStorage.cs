@@ -12,7 +12,7 @@ namespace Xamarin.Essentials
     {
         static readonly Dictionary<string, Dictionary<string, string>> files = new Dictionary<string, Dictionary<string, string>>();
         static bool memory;
-        static string folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "AlleLin");
+        static string folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "AlleLin");
 
         // The data folder; in memory mode a per-process temporary folder (FileSystem.CacheDirectory lives under it).
         public static string Folder => Directory.CreateDirectory(memory ? Path.Combine(Path.GetTempPath(), "AlleLin-" + Environment.ProcessId) : folder).FullName;

@@ -42,9 +42,15 @@ namespace AlleLin.Tests
         }
 
         /// <summary>
-        /// Starts the app as the phone does: new App() and its start.
+        /// Starts the app as the phone does: new App() and its start. Unless primoAvvio, the app
+        /// was launched once before on this phone.
         /// </summary>
-        protected static void Avvia() => Head.Start();
+        protected static void Avvia(bool primoAvvio = false)
+        {
+            if (!primoAvvio)
+                VersionTracking.Track();
+            Head.Start();
+        }
 
         /// <summary>
         /// Waits for the text on the screen, allowing the phone's permission questions on the way.

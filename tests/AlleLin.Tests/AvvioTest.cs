@@ -7,9 +7,11 @@ namespace AlleLin.Tests
     public class AvvioTest : AppTest
     {
         [Fact]
-        public void StartReachesLoginWithTheFacilitiesOfTheBackend()
+        public void FirstStartShowsTheSlidesThenLoginWithTheFacilitiesOfTheBackend()
         {
-            Avvia();
+            Avvia(primoAvvio: true);
+            Attendi(Stato.Data.tutorial["benvenuto"][0].titolo);
+            Phone.Do("tap Salta");
             Attendi("Accedi");
 
             Assert.Contains("Entry 'Username'", Phone.Screen);
