@@ -1067,7 +1067,7 @@ namespace AlleLin.ViewModels.Forms
 
 			if (String.IsNullOrWhiteSpace(response.errore))
 			{
-				riempiCampiPostConnessione(response.data, 2);
+				riempiCampiPostConnessione(response.data, 1);
 				if (utente.controlloStep2)
 				{
 					IsVisibleInfoPersonaliLayout = false;

@@ -15,7 +15,7 @@ namespace Backend.Routes
     {
         public static void Map(RouteGroupBuilder api, State s)
         {
-            // Body and answer DatiUtenza. A refusal carries the errors in errore: the app moves on unless errore is set.
+            // Body and answer DatiUtenza: the field errors come back as error<Campo>/error<Campo>Message with controlloStep2 false.
             api.MapPost(Api.Key("aggiungiContattoStep1"), async (HttpRequest req) =>
             {
                 var o = await Body(req);
@@ -23,7 +23,7 @@ namespace Backend.Routes
                 {
                     var e = DatiPersonali(s, o, a);
                     o["controlloStep2"] = e.Count == 0;
-                    if (e.Count > 0) return Api.Refuse(string.Join("; ", e), o);
+                    if (e.Count > 0) return Api.Ok(o);
                     var c = Contatto(a, Str(o, "codiceFiscale"));
                     if (c == null) a.contatti.Add(c = new JsonObject { ["idAnagrafica"] = NuovoId(s), ["medico"] = false });
                     foreach (var k in CampiAnagrafici) c[k] = o[k]?.DeepClone();
@@ -61,7 +61,7 @@ namespace Backend.Routes
                     var e = DatiContatto(s, o, titolare);
                     if (titolare && s.Data.accounts.Any(x => x != a && Eq(Str(x.utente, "email"), Str(o, "email")))) Err(o, e, "Email", "Questa email è già associata a un altro account");
                     o["controlloStep3"] = e.Count == 0;
-                    if (e.Count > 0) return Api.Refuse(string.Join("; ", e), o);
+                    if (e.Count > 0) return Api.Ok(o);
                     Copia(o, p);
                     o["messaggioSuccessoRegistrazione"] = "Dati aggiornati correttamente";
                     return Api.Ok(o);
