@@ -1,8 +1,10 @@
 // Start of the app as the tests drive it: the backend stand-in in-process, the app on the phone
 // stand-in, a freshly installed phone (empty storage) for each test.
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using AlleLin.Host;
 using Backend;
 using Microsoft.AspNetCore.Builder;
@@ -18,6 +20,14 @@ namespace AlleLin.Tests
     public abstract class AppTest : IDisposable
     {
         private static bool telefono;
+
+        private static readonly Lazy<List<(FieldInfo, object)>> Statici = new Lazy<List<(FieldInfo, object)>>(() =>
+            typeof(AlleLin.App).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters).SelectMany(t =>
+            {
+                RuntimeHelpers.RunClassConstructor(t.TypeHandle);
+                return t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).Where(f => !f.IsLiteral && !f.IsInitOnly);
+            }).Select(f => (f, f.GetValue(null))).ToList());
+
         protected readonly WebApplication Backend;
 
         protected State Stato => Backend.Services.GetRequiredService<State>();
@@ -31,13 +41,12 @@ namespace AlleLin.Tests
                 telefono = true;
             }
             StandInStorage.UseMemory();
-            // The app's static state starts as in a new process: defaults, then the static initializers.
-            foreach (Type tipo in typeof(AlleLin.App).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters))
-            {
-                foreach (FieldInfo campo in tipo.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).Where(f => !f.IsLiteral && !f.IsInitOnly))
-                    campo.SetValue(null, null);
-                tipo.TypeInitializer?.Invoke(null, null);
-            }
+            // The app's static state starts as in a new process: the values its static
+            // initializers gave, taken once before the app first ran; fresh objects where they
+            // made one.
+            foreach (var (campo, valore) in Statici.Value)
+                campo.SetValue(null, valore == null || valore is string || valore is Delegate || valore.GetType().IsValueType || valore.GetType().GetConstructor(Type.EmptyTypes) == null
+                    ? valore : Activator.CreateInstance(valore.GetType()));
             Backend = BackendServer.Start();
         }
 
@@ -60,9 +69,9 @@ namespace AlleLin.Tests
             DateTime fine = DateTime.Now.AddSeconds(secondi);
             while (DateTime.Now < fine)
             {
-                if (Phone.PendingAlert?.Title.StartsWith("Allow AlleLin") == true)
+                if (Phone.PendingAlert?.Title?.StartsWith("Allow AlleLin") == true)
                     Phone.Answer("Allow");
-                else if (Phone.WaitForText(testo, TimeSpan.FromMilliseconds(300)) && Phone.WaitIdle() && Phone.PendingAlert?.Title.StartsWith("Allow AlleLin") != true)
+                else if (Phone.WaitForText(testo, TimeSpan.FromMilliseconds(300)) && Phone.WaitIdle() && Phone.PendingAlert?.Title?.StartsWith("Allow AlleLin") != true)
                     return;
             }
             Assert.Fail("not on the screen: " + testo + "\n" + Phone.Screen);
