@@ -16,13 +16,13 @@ namespace Backend.Routes
 
         // GET …/urlserviziapp/ with header struttura: the per-facility services, fetched during login.
         // presaInCarico, presaInCaricoPridaNex: the values of Preferenze.ACTION_PRESA_IN_CARICO[_PRIDANEX]
-        // (src/Services/Preferenze.cs); ricercaOffertaPridaNex is meant for ACTION_RICERCA_OFFERTA_PRIDANEX.
+        // (src/Services/Preferenze.cs).
         public static readonly string[] Struttura =
         {
             "InfoPersonali", "InfoContattoPersonale", "accettaTermini", "annullaPrenotazioneSospesa",
             "aggiungiContattoStep1", "AggiungiNuovoContatto", "modAssistito", "DeleteAssistito", "EliminaContatto",
             "eliminaContattoPersonale", "eliminaAccount", "infoPersonaliEmail", "urlCambioPassword", "cambiaPasswordAuth",
-            "CreazionePrenotazione", "CreazionePrenotazioneASl", "presaInCarico", "presaInCaricoPridaNex", "ricercaOffertaPridaNex",
+            "CreazionePrenotazione", "CreazionePrenotazioneASl", "presaInCarico", "presaInCaricoPridaNex",
             "StruttureErogatrici", "PrimaDisponibilita", "PrimaDisponibilitaOra", "primaDisponibilita", "ricercadata",
             "prossimaDisponibilitaAsl", "prossimaDataDisponibile", "ConfermaPrenotazione", "ConfermaPrenotazioneAsl",
             "listaOfferteStruttureAsl", "listaStruttureAsl", "listaPrestazioniAsl", "listaprestazionierogabili",

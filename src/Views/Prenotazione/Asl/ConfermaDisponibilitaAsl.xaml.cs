@@ -8,6 +8,12 @@ namespace AlleLin.Views.Prenotazione.Asl
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ConfermaDisponibilitaAsl : ContentPage
     {
+        public ConfermaDisponibilitaAsl()
+        {
+            InitializeComponent();
+            ListaDisponibilita.ItemTemplate = CreateDisponibilitaTemplate();
+        }
+
         /// <summary>
         /// Builds the row template for the slot list: one card per slot with service, facility,
         /// clinic, date and a notes link. Bound property names must match the slot item exactly,

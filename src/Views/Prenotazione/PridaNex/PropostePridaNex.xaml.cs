@@ -13,6 +13,7 @@ namespace AlleLin.Views.Prenotazione.PridaNex
 		{
 			// Must run first: the named controls and bindings exist only afterwards.
 			InitializeComponent();
+			ListaInformazioniAppuntamento.ItemTemplate = new DataTemplate(LoadDataTemplate);
 
 		}
 	}
