@@ -169,8 +169,16 @@ namespace AlleLin.ViewModels.Pagamenti.PagamentiGPI
 
                     if (await DisplayAlertStatic.DisplayAllertMessageQuestion(Vocabolario.messaggioPrePagamento, true).ConfigureAwait(true))
                     {
+                        Response<List<ResponsePagamentiGPI>> risposta = await Connessioni.InizializzaPagamentoGPI(ContattoSelezionato, appuntamentoScelto as ResponsePagamentiGPI).ConfigureAwait(true);
 
-
+                        if (string.IsNullOrWhiteSpace(risposta.errore))
+                        {
+                            RiempimentoListaAppuntamenti(risposta.data);
+                        }
+                        else
+                        {
+                            await DisplayAlertStatic.DisplayAllertMessage(risposta.errore, true).ConfigureAwait(true);
+                        }
                         IsBusy = false;
 
                     }
