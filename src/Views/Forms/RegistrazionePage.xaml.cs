@@ -1,5 +1,7 @@
 using System;
 using System.Threading.Tasks;
+using AlleLin.Models.ResponseConnessioni;
+using AlleLin.ViewModels.Forms;
 using AlleLin.Views.LabelErrors;
 using Xamarin.Essentials;
 using Xamarin.Forms;
@@ -26,5 +28,18 @@ namespace AlleLin.Views.Forms
             // async void handler.
             await Browser.OpenAsync(new Uri(urlTermini), BrowserLaunchMode.SystemPreferred).ConfigureAwait(false);
         }
+
+        // Each list choice hands the view model the name it looks the codes up by.
+        private RegistrazioneViewModel ViewModel => (RegistrazioneViewModel)BindingContext;
+
+        private void Cittadinanza_OnSelectedIndexChanged(object sender, EventArgs e) => ViewModel.Cittadinanza = (((Picker)sender).SelectedItem as ResponseNazione)?.descrizione;
+
+        private void Provincia_OnSelectedIndexChanged(object sender, EventArgs e) => ViewModel.ProvinciaResidenza = (((Picker)sender).SelectedItem as ResponseProvincie)?.provincia;
+
+        private void Comune_OnSelectedIndexChanged(object sender, EventArgs e) => ViewModel.ComuneResidenza = (((Picker)sender).SelectedItem as ResponseComuni)?.nome;
+
+        private void StatoCivile_OnSelectedIndexChanged(object sender, EventArgs e) => ViewModel.StatoCivile = (((Picker)sender).SelectedItem as ResponseStatoCivile)?.descrizione;
+
+        private void Struttura_OnSelectedIndexChanged(object sender, EventArgs e) => ViewModel.StrutturaPreferitaDescrizione = (((Picker)sender).SelectedItem as ResponseStrutture)?.descrizione;
     }
 }

@@ -1,0 +1,177 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.Loader;
+using Platform;
+using Xunit;
+
+namespace AlleLin.Tests
+{
+    public class CredenzialiTest : AppTest
+    {
+        public CredenzialiTest()
+        {
+            TestiIniziali();
+        }
+
+        // The base class's reset leaves the app's static texts (alert titles, messages) null, as a
+        // type initializer does not run twice: they are copied from a fresh load of the app.
+        private static void TestiIniziali()
+        {
+            const BindingFlags statici = BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
+            Assembly nuovo = new AssemblyLoadContext(null, true).LoadFromAssemblyPath(typeof(AlleLin.App).Assembly.Location);
+            foreach (Type tipo in typeof(AlleLin.App).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters))
+                foreach (FieldInfo campo in tipo.GetFields(statici).Where(f => f.FieldType == typeof(string) && !f.IsLiteral && !f.IsInitOnly))
+                    campo.SetValue(null, nuovo.GetType(tipo.FullName).GetField(campo.Name, statici).GetValue(null));
+        }
+
+        private static void ApriRegistrazione()
+        {
+            Avvia();
+            Attendi("Registrati");
+            Phone.Do("tap Registrati");
+            Attendi("Ripeti email");
+        }
+
+        [Fact]
+        public void UnaPersonaSiRegistraInTrePassiEPoiAccede()
+        {
+            ApriRegistrazione();
+            Phone.Do("type Username laura.b");
+            Phone.Do("type Password Segreta12");
+            Phone.Do("type \"Ripeti password\" Segreta12");
+            Phone.Do("type Email laura.bianchi@example.it");
+            Phone.Do("type \"Ripeti email\" laura.bianchi@example.it");
+            Phone.Do("tap Avanti");
+            Attendi("Codice tessera sanitaria");
+
+            Phone.Do("tap Scansiona");
+            Attendi("type the code the camera sees");
+            Phone.Do("type 1 BNCLRA90C52F205S");
+            Phone.Do("tap Scan");
+            Attendi("Codice tessera sanitaria");
+            Phone.Do("type \"Codice tessera sanitaria\" 24680");
+            Attendi("Il Sistema TS conosce Laura Bianchi");
+            Phone.Answer("si");
+            Attendi("Dati compilati dal codice fiscale");
+            Assert.Contains("Entry 'Data di nascita (aaaa-mm-gg)' = \"1990-03-12\"", Phone.Screen);
+            Phone.Do("tap Avanti");
+
+            Attendi("Stato civile");
+            Phone.Do("pick Cittadinanza Italia");
+            Phone.Do("pick Provincia Milano");
+            Attendi("Sesto San Giovanni");
+            Phone.Do("pick Comune Sesto San Giovanni");
+            Phone.Do("type Indirizzo Via Roma 1");
+            Phone.Do("pick \"Stato civile\" Celibe/Nubile");
+            Phone.Do("type Cellulare 3331234567");
+            Phone.Do("pick Struttura Ospedale San Bernardo di Valfiorita");
+            Phone.Do("tap CheckBox");
+            Phone.Do("tap Registrati");
+            Attendi("Registrazione completata");
+
+            Phone.Do("tap Torna");
+            Attendi("Accedi");
+            Phone.Do("type Username laura.b");
+            Phone.Do("type Password Segreta12");
+            Phone.Do("tap Accedi");
+            Attendi("Prenotazione");
+            var utente = Stato.Data.accounts.Find(a => a.username == "laura.b").utente;
+            Assert.Equal("015209", utente["codIstatComuneResidenza"].ToString());
+            Assert.Equal("150901", utente["strutturaPreferita"].ToString());
+        }
+
+        [Fact]
+        public void IlPassoRifiutatoMostraGliErroriDeiCampiERestaSulPasso()
+        {
+            ApriRegistrazione();
+            Phone.Do("tap Avanti");
+            Attendi("Lo username deve avere");
+            Assert.Contains("Indirizzo email non valido", Phone.Screen);
+
+            Phone.Do("type Username mario.rossi");
+            Phone.Do("type Password Segreta12");
+            Phone.Do("type \"Ripeti password\" Segreta12");
+            Phone.Do("type Email nuovo@example.it");
+            Phone.Do("type \"Ripeti email\" altro@example.it");
+            Phone.Do("tap Avanti");
+            Attendi("Username già in uso");
+            Assert.Contains("Le mail inserite non corrispondono", Phone.Screen);
+            Assert.DoesNotContain("Indirizzo email non valido", Phone.Screen);
+            Assert.Contains("1. Account: InProgress", Phone.Screen);
+        }
+
+        private static void ChiediDaLogin(string cosa)
+        {
+            Attendi("Accedi");
+            Phone.Do("tap dimenticata");
+            Attendi("Ho dimenticato");
+            if (cosa == "Password") Phone.Do("tap Password");
+            Phone.Do("type Email mario.rossi@example.it");
+            Phone.Do("tap Invia");
+        }
+
+        [Fact]
+        public void LoUsernameArrivaPerEmailSoloConUnaStrutturaPreferitaSalvata()
+        {
+            // At a start the route load wipes the stored preferred facility; a log-out keeps it.
+            Avvia();
+            ChiediDaLogin("Username");
+            Attendi("Errore nella lettura della struttura preferita");
+            Phone.Answer("1");
+            Phone.Do("back");
+
+            Phone.Do("type Username mario.rossi");
+            Phone.Do("type Password Password1!");
+            Phone.Do("tap Accedi");
+            Attendi("Prenotazione");
+            Phone.Do("tap Menu");
+            Phone.Do("tap LOGOUT");
+            ChiediDaLogin("Username");
+            Attendi("Ti abbiamo inviato un'email con il tuo username");
+            Phone.Answer("1");
+        }
+
+        [Fact]
+        public void IlPinDellEmailPermetteDiScegliereUnaPasswordCheAccede()
+        {
+            Avvia();
+            ChiediDaLogin("Password");
+            Attendi("PIN per scegliere una nuova password");
+            Phone.Answer("1");
+            Attendi("Inserisci pin");
+            Assert.Contains("Entry 'Email' = \"mario.rossi@example.it\"", Phone.Screen);
+            Phone.Do("type \"Inserisci pin\" " + Stato.Data.accounts.Find(a => a.username == "mario.rossi").pin);
+            Phone.Do("tap CONFERMA");
+            Attendi("Reinserisci nuova password");
+            Phone.Do("type \"Inserisci Password\" Nuova2024x");
+            Phone.Do("type \"Reinserisci nuova password\" Nuova2024x");
+            Phone.Do("tap CONFERMA");
+            Attendi("Password modificata");
+            Phone.Answer("1");
+            Attendi("Ho dimenticato");
+            Phone.Do("back");
+
+            Phone.Do("type Username mario.rossi");
+            Phone.Do("type Password Nuova2024x");
+            Phone.Do("tap Accedi");
+            Attendi("Prenotazione");
+        }
+
+        [Fact]
+        public void UnPinSbagliatoNonFaScegliereLaPassword()
+        {
+            Avvia();
+            ChiediDaLogin("Password");
+            Attendi("PIN per scegliere una nuova password");
+            Phone.Answer("1");
+            Attendi("Inserisci pin");
+            Phone.Do("type \"Inserisci pin\" 000000");
+            Phone.Do("tap CONFERMA");
+            Attendi("PIN non valido o scaduto");
+            Phone.Answer("1");
+            Assert.DoesNotContain("Reinserisci nuova password", Phone.Screen);
+            Assert.False(Stato.Data.accounts.Find(a => a.username == "mario.rossi").pinVerificato);
+        }
+    }
+}
