@@ -1,7 +1,5 @@
 using System;
 using System.Linq;
-using System.Reflection;
-using System.Runtime.Loader;
 using Platform;
 using Xunit;
 
@@ -9,22 +7,6 @@ namespace AlleLin.Tests
 {
     public class CredenzialiTest : AppTest
     {
-        public CredenzialiTest()
-        {
-            TestiIniziali();
-        }
-
-        // The base class's reset leaves the app's static texts (alert titles, messages) null, as a
-        // type initializer does not run twice: they are copied from a fresh load of the app.
-        private static void TestiIniziali()
-        {
-            const BindingFlags statici = BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
-            Assembly nuovo = new AssemblyLoadContext(null, true).LoadFromAssemblyPath(typeof(AlleLin.App).Assembly.Location);
-            foreach (Type tipo in typeof(AlleLin.App).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters))
-                foreach (FieldInfo campo in tipo.GetFields(statici).Where(f => f.FieldType == typeof(string) && !f.IsLiteral && !f.IsInitOnly))
-                    campo.SetValue(null, nuovo.GetType(tipo.FullName).GetField(campo.Name, statici).GetValue(null));
-        }
-
         private static void ApriRegistrazione()
         {
             Avvia();
