@@ -267,13 +267,14 @@ namespace AlleLin.ViewModels.Home
             var inserimentoImpegnativa = new InserimentoImpegnativa();
             inserimentoImpegnativa.BindingContext =
                 new PrenotazioneViewModel(false, null, null);
-            // A screening tabbed page is built with its own booking view model but is never
-            // pushed, so only InserimentoImpegnativa is shown.
+            // The screening tabbed page built here is not pushed: with the facility's alpi flag on,
+            // the choice page opens (SSN, which shows the screening page when screening is on, or
+            // A.L.P.I.); otherwise InserimentoImpegnativa.
             new TabbedPageScreening {BindingContext = new PrenotazioneViewModel(false, null, null)};
             // ConfigureAwait(false) can resume off the UI thread, so IsBusy may be set from a
             // background thread after the push.
             await Application.Current.MainPage.Navigation
-                .PushAsync(inserimentoImpegnativa)
+                .PushAsync(BooleanDiControllo.IsEnableServizi.alpi ? new Views.Prenotazione.SceltaTipoPrenotazione.TipoPrenotazionePage() : (Page)inserimentoImpegnativa)
                 .ConfigureAwait(false);
             IsBusy = false;
         }
