@@ -1,7 +1,6 @@
 using System;
 using System.Globalization;
 using System.Linq;
-using System.Reflection.Emit;
 using System.Text.RegularExpressions;
 using AlleLin.ViewModels.Appuntamenti.WebHospital;
 using Platform;
@@ -12,20 +11,6 @@ namespace AlleLin.Tests
     // Booking with a prescription at the preferred facility of mario.rossi (150901: WebHospital, alpi on).
     public class PrenotazioneTest : AppTest
     {
-        // The app's static initializers run again (alert titles, message texts): on this runtime
-        // AppTest's TypeInitializer.Invoke leaves the fields it has just cleared null.
-        public PrenotazioneTest()
-        {
-            foreach (Type tipo in typeof(AlleLin.App).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters && t.TypeInitializer != null))
-            {
-                var metodo = new DynamicMethod("cctor", null, Type.EmptyTypes, tipo.Module, true);
-                var il = metodo.GetILGenerator();
-                il.Emit(OpCodes.Call, tipo.TypeInitializer);
-                il.Emit(OpCodes.Ret);
-                metodo.Invoke(null, null);
-            }
-        }
-
         [Fact]
         public void PrescriptionIsBookedAtTheNextAvailabilityAndListed()
         {
