@@ -19,10 +19,11 @@ namespace Platform
 
         static readonly List<Alert> queue = new List<Alert>();
         internal static Alert Pending { get { lock (queue) return queue.FirstOrDefault(); } }
+        // MessagingCenter holds its subscribers weakly: this one lives as long as the phone.
+        static readonly object me = new object();
 
         internal static void Subscribe()
         {
-            var me = new object();
             MessagingCenter.Subscribe<Page, AlertArguments>(me, Page.AlertSignalName, (p, a) => Add(new Alert
             {
                 Kind = "ALERT", Title = a.Title, Message = a.Message, cancel = a.Cancel,

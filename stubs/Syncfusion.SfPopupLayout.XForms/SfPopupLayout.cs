@@ -40,6 +40,7 @@ namespace Syncfusion.XForms.PopupLayout
         public static readonly BindableProperty RelativePositionProperty = BindableProperty.Create(nameof(RelativePosition), typeof(RelativePosition), typeof(SfPopupLayout), RelativePosition.AlignTop);
 
         ContentPage page;
+        Page window;
 
         public SfPopupLayout() => PopupView = new PopupView();
 
@@ -78,6 +79,7 @@ namespace Syncfusion.XForms.PopupLayout
             if (view?.ShowHeader == true && view.HeaderTemplate?.CreateContent() is View header) body.Children.Add(header);
             if (view?.ContentTemplate?.CreateContent() is View content) body.Children.Add(content);
             page = new ContentPage { BindingContext = BindingContext, Content = new ScrollView { Content = body } };
+            window = app.MainPage;
             app.ModalPopped += OnModalPopped;
             var shown = page;
             OnMainThread(() => app.MainPage.Navigation.PushModalAsync(shown));
@@ -92,11 +94,13 @@ namespace Syncfusion.XForms.PopupLayout
             Closed?.Invoke(this, EventArgs.Empty);
         }
 
-        // The modal page was popped from outside (the back key): the popup is closed.
+        // The modal page was popped from outside (the back key): the popup is closed. When the app
+        // replaced its main page the popup just goes away with the old window: nobody closed it.
         void OnModalPopped(object sender, ModalPoppedEventArgs e)
         {
             if (e.Modal != page) return;
             Finish();
+            if (Application.Current.MainPage != window) return;
             IsOpen = false;
             Closed?.Invoke(this, EventArgs.Empty);
         }

@@ -5,6 +5,7 @@ using System.Threading.Tasks;
 using AlleLin.Models;
 using AlleLin.Models.ClasseVocabolario;
 using AlleLin.Models.StruttureResources;
+using AlleLin.Models.StaticClass;
 using AlleLin.Services;
 using AlleLin.Views.Home;
 using Xamarin.Essentials;
@@ -222,6 +223,7 @@ namespace AlleLin.ViewModels.ListaStrutture
                         // error text.
                         if (cambioRisposta.data.login)
                         {
+                            await DatiContatti.RiceviUtenze();
                             // Replacing MainPage must happen on the UI thread because this code
                             // runs inside Task.Run.
                             Device.BeginInvokeOnMainThread(() =>
@@ -282,6 +284,7 @@ namespace AlleLin.ViewModels.ListaStrutture
                         var loginRisposta = await Connessioni.LoginAsl(UsernameASL, PasswordASL);
                         if (string.IsNullOrWhiteSpace(loginRisposta.errore))
                         {
+                            await DatiContatti.RiceviUtenze();
                             Device.BeginInvokeOnMainThread(() =>
                             {
                                 Application.Current.MainPage = new NavigationPage(new HomePageTabbed());

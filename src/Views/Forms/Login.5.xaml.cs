@@ -189,8 +189,9 @@ namespace AlleLin.Views.Forms
         {
             if (Resources != null && Resources.TryGetValue(key, out var value))
                 return value;
+            // The theme's fonts are OnPlatform<string>: the font name for this platform is returned.
             if (Application.Current?.Resources != null && Application.Current.Resources.TryGetValue(key, out value))
-                return value;
+                return value is OnPlatform<string> font ? (string)font : value;
             return null;
         }
     }

@@ -20,6 +20,7 @@ namespace AlleLin.Views.ListaStrutture
         public ListaStrutturePage()
         {
             InitializeComponent();
+            ListaStrutture.ItemTemplate = new DataTemplate(new StrutturaCellTemplate { parentValues = new object[] { this } }.LoadDataTemplate);
         }
 
         private void popupLayoutASL_Closed(object sender, EventArgs e)
