@@ -19,10 +19,8 @@ namespace Platform
 
         static readonly List<Alert> queue = new List<Alert>();
         internal static Alert Pending { get { lock (queue) return queue.FirstOrDefault(); } }
-        // MessagingCenter holds its subscribers weakly: this one lives as long as the phone.
-        static readonly object me = new object();
 
-        // MessagingCenter holds its subscribers weakly: the subscriber lives as long as the phone.
+        // MessagingCenter holds its subscribers weakly: this one lives as long as the phone.
         static readonly object me = new object();
 
         internal static void Subscribe()

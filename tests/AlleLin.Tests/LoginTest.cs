@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Reflection.Emit;
 using AlleLin.Models.StaticClass;
 using AlleLin.Views.Forms;
 using AlleLin.Views.ListaStrutture;
@@ -13,22 +12,6 @@ namespace AlleLin.Tests
 {
     public class LoginTest : AppTest
     {
-        public LoginTest() => Inizializzatori();
-
-        // The app's static initializers run again: on this runtime AppTest's TypeInitializer.Invoke
-        // leaves the static fields it has just cleared null (alert titles, message texts).
-        internal static void Inizializzatori()
-        {
-            foreach (Type tipo in typeof(AlleLin.App).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters && t.TypeInitializer != null))
-            {
-                var metodo = new DynamicMethod("cctor", null, Type.EmptyTypes, tipo.Module, true);
-                var il = metodo.GetILGenerator();
-                il.Emit(OpCodes.Call, tipo.TypeInitializer);
-                il.Emit(OpCodes.Ret);
-                metodo.Invoke(null, null);
-            }
-        }
-
         private Backend.Account Account(string username) => Stato.Data.accounts.Find(a => a.username == username);
 
         [Fact]

@@ -6,8 +6,6 @@ namespace AlleLin.Tests
 {
     public class StruttureTest : AppTest
     {
-        public StruttureTest() => LoginTest.Inizializzatori();
-
         private string Preferita => Stato.Data.accounts.Find(a => a.username == "mario.rossi").utente["strutturaPreferita"].ToString();
 
         private static void ApriStrutture()
