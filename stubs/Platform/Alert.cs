@@ -18,11 +18,12 @@ namespace Platform
         string cancel;
 
         static readonly List<Alert> queue = new List<Alert>();
+        // MessagingCenter holds its subscribers weakly: the subscriber lives as long as the phone.
+        static readonly object me = new object();
         internal static Alert Pending { get { lock (queue) return queue.FirstOrDefault(); } }
 
         internal static void Subscribe()
         {
-            var me = new object();
             MessagingCenter.Subscribe<Page, AlertArguments>(me, Page.AlertSignalName, (p, a) => Add(new Alert
             {
                 Kind = "ALERT", Title = a.Title, Message = a.Message, cancel = a.Cancel,

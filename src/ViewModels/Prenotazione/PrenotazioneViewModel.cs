@@ -1,4 +1,5 @@
 using AlleLin.Models;
+using AlleLin.Models.BooleanDiControllo;
 using AlleLin.Models.ResponseConnessioni;
 using AlleLin.Models.ResponseConnessioni.Asl.Screening;
 using AlleLin.Models.StruttureResources;
@@ -530,6 +531,7 @@ namespace AlleLin.ViewModels.Prenotazione
                 ContattoSelezionato = contatto.ItemData as DatiUtenza;
                 IsVisibleBackSelezionatoContatto = false;
                 IsVisibleFrontSelezionatoContatto = !IsVisibleBackSelezionatoContatto;
+                await RicezioneScreeningAsync().ConfigureAwait(true);
                 // The nations list is loaded only for a picked contact that has no citizenship.
                 // The panel opens even if the load failed, and then shows the previous list.
                 if(ContattoSelezionato != null && String.IsNullOrEmpty(ContattoSelezionato.cittadinanza))
@@ -555,11 +557,9 @@ namespace AlleLin.ViewModels.Prenotazione
             try
             {
                 var selection = obj as Syncfusion.ListView.XForms.ItemTappedEventArgs;
-                if (selection != null)
+                if (selection?.ItemData is ListScreening screening)
                 {
-                    // The tapped item is read and then thrown away, so a tap on a screening entry
-                    // has no effect here.
-                    _ = selection.ItemData;
+                    await DisplayAlertStatic.DisplayAllertMessage(screening.desPrestazione + "\n" + ScreeningNote).ConfigureAwait(true);
                 }
 
             }
@@ -570,6 +570,24 @@ namespace AlleLin.ViewModels.Prenotazione
         }
 
 
+
+        /// <summary>
+        /// Loads the screening campaigns of the facility for the selected contact, when the facility offers screening.
+        /// </summary>
+        public async Task RicezioneScreeningAsync()
+        {
+            if (!IsEnableServizi.screening) return;
+            Response<ResponseScreening> risposta = await Connessioni.Screening(ContattoSelezionato).ConfigureAwait(true);
+            if (string.IsNullOrWhiteSpace(risposta.errore))
+            {
+                ScreeningNote = risposta.data.note;
+                ListaScreening = risposta.data.screening;
+            }
+            else
+            {
+                await DisplayAlertStatic.DisplayAllertMessage(risposta.errore).ConfigureAwait(true);
+            }
+        }
 
         /// <summary>
         /// Metodo per chiamare la lista dei contatti
@@ -597,6 +615,7 @@ namespace AlleLin.ViewModels.Prenotazione
                         // UtenzaPrincipale is null, the next line throws and the catch below
                         // reports it.
                         ContattoSelezionato = StaticClass.DatiContatti.UtenzaPrincipale;
+                        await RicezioneScreeningAsync().ConfigureAwait(true);
                         if (string.IsNullOrEmpty(ContattoSelezionato.cittadinanza))
                         {
                             Response<List<ResponseNazione>> risposta = await Connessioni.ListaNazioniCittadinanza().ConfigureAwait(true);

@@ -14,6 +14,7 @@ namespace AlleLin.Views.Prenotazione.ALPI
         {
             InitializeComponent();
             Title = "Conferma pren. ALPI";
+            ListaInformazioniAppuntamento.ItemTemplate = new DataTemplate(CreaCellaAppuntamento);
             // Every cell built below binds against item properties, while this page-level context
             // supplies the list and its commands.
             BindingContext = DataWrapper.PrenotaAlpi;

@@ -251,7 +251,7 @@ namespace AlleLin.ViewModels.Prenotazione.WebHospital.Alpi
         private async Task RiceviListaPrestazioni()
         {
             IsBusy = true;
-            var response = await Connessioni.ListaprestazioniAlpi(null, null).ConfigureAwait(true);
+            var response = await Connessioni.ListaprestazioniAlpi(null, "tutte").ConfigureAwait(true);
             if (string.IsNullOrWhiteSpace(response.errore))
             {
                 listaPrestazioniRicerca = new ObservableCollection<Prestazioni>(response.data.OrderBy(i => i.desPrestazione));
