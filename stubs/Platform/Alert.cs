@@ -18,8 +18,6 @@ namespace Platform
         string cancel;
 
         static readonly List<Alert> queue = new List<Alert>();
-        // MessagingCenter holds its subscribers weakly: the subscriber lives as long as the phone.
-        static readonly object me = new object();
         internal static Alert Pending { get { lock (queue) return queue.FirstOrDefault(); } }
 
         // MessagingCenter holds its subscribers weakly: this one lives as long as the phone.
