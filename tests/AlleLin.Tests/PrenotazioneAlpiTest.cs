@@ -2,9 +2,7 @@ using System;
 using System.Linq;
 using System.Text.RegularExpressions;
 using AlleLin.ViewModels.Appuntamenti.WebHospital;
-using AlleLin.Views.Prenotazione.SceltaTipoPrenotazione;
 using Platform;
-using Xamarin.Forms;
 using Xunit;
 
 namespace AlleLin.Tests
@@ -20,13 +18,13 @@ namespace AlleLin.Tests
             Phone.Do("tap " + (primo ? righe.First() : righe.Last()).Groups[1].Value);
         }
 
-        // From the home page, as the SSN/A.L.P.I. choice opens it: doctor Bianchi, his cardiology visit, then his first
+        // From the home page's Prenota tile and its SSN/A.L.P.I. choice: doctor Bianchi, his cardiology visit, then his first
         // free date (in the next month when this one has none left).
         static void ScegliMedicoEData()
         {
             Accedi();
             Vedi("Prenotazione");
-            Phone.InvokeAsync(() => Application.Current.MainPage.Navigation.PushAsync(new TipoPrenotazionePage())).Wait();
+            Phone.Do("tap Prenotazione");
             Vedi("A.L.P.I.");
             Phone.Do("tap A.L.P.I.");
             Vedi("Bianchi Luca");

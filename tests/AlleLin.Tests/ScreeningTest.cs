@@ -1,7 +1,5 @@
 using System;
-using AlleLin.Views.Prenotazione.SceltaTipoPrenotazione;
 using Platform;
-using Xamarin.Forms;
 using Xunit;
 
 namespace AlleLin.Tests
@@ -13,12 +11,14 @@ namespace AlleLin.Tests
         [Fact]
         public void ConLoScreeningAttivoLaPrenotazioneSsnMostraLeCampagneDelContatto()
         {
-            // The ASL with screening on, without its own second login.
+            // The ASL with screening on, and A.L.P.I. too so that the Prenota tile offers the SSN choice,
+            // without its own second login.
             Stato.Struttura("150902").loginStruttura = false;
+            Stato.Struttura("150902").abilitazioni["alpi"] = true;
             Stato.Data.accounts[0].utente["strutturaPreferita"] = "150902";
             Accedi();
             Vedi("Prenotazione");
-            Phone.InvokeAsync(() => Application.Current.MainPage.Navigation.PushAsync(new TipoPrenotazionePage())).Wait();
+            Phone.Do("tap Prenotazione");
             Vedi("SSN");
             Phone.Do("tap SSN");
             Vedi("Impegnativa*  [3] Screening");
