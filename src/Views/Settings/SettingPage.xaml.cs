@@ -25,6 +25,8 @@ namespace AlleLin.Views.Settings
         public SettingPage()
         {
             InitializeComponent();
+            BindingContext = new ViewModels.Settings.SettingViewModel();
+            popupTerminiServizio.PopupView.ContentTemplate = CreateTermsOfServiceTemplate();
 
             ControlloSensore();
         }
