@@ -41,8 +41,8 @@ namespace AlleLin.Tests
         [InlineData("150904", "Mario", "1500D4000000009")]
         public void ListsTheContactsAppointmentsOfEachFamily(string struttura, string contatto, string nre)
         {
-            // The ASL facility's second login is not what this test is about.
-            Stato.Struttura("150902").loginStruttura = false;
+            // Mario's ASL account shares the app password, so no second login is asked.
+            Stato.Data.accounts[0].credenzialiStruttura["150902"].password = "Password1!";
             ApriAppuntamenti(contatto, struttura);
             Attendi(nre);
             Assert.Contains("Cedolino", Phone.Screen);
@@ -129,6 +129,7 @@ namespace AlleLin.Tests
             Attendi("Vuoi annullare la prenotazione");
             Phone.Answer("si");
             Attendi("ALPI0100 è stata annullata");
+            Phone.Answer("ok");
 
             Assert.Null(Prenotazione("P0100"));
         }
@@ -140,6 +141,7 @@ namespace AlleLin.Tests
             ApriAppuntamenti();
             Attendi("Cedolino");
             Phone.Do("tap Cedolino");
+            Phone.Answer("Allow");
 
             string pdf = Scritto(".pdf", inizio);
             Assert.StartsWith("%PDF-", pdf);
@@ -175,8 +177,6 @@ namespace AlleLin.Tests
             Attendi("Vuoi spostare");
             Phone.Answer("si");
             Attendi("Prossima Disponibilità");
-            Phone.Do("tap Prossima Disponibilità");
-            Attendi("Prenota");
             Phone.Do("tap Prenota");
             Attendi("Congratulazioni");
             Phone.Answer("ok");
@@ -217,7 +217,7 @@ namespace AlleLin.Tests
             Assert.DoesNotContain("1500A1000000007", Phone.Screen);
             Phone.Do("tap Vedi qui");
             Attendi("INVIA");
-            Phone.Do("type Codice P0003");
+            Phone.Do("type \"Inserisci Codice Prenotazione\" P0003");
             Phone.Do("tap INVIA");
             Attendi("ora visibile tra gli appuntamenti di Giulia Rossi");
             Phone.Answer("ok");
