@@ -38,8 +38,7 @@ namespace AlleLin.Tests
             return scritto.ToString();
         }
 
-        // An alert of DisplayAlertStatic: its title (Vocabolario) is null after AppTest's static reset,
-        // which Attendi can't wait on.
+        // Waits for an alert with this text and answers it.
         private static void Avviso(string testo, string risposta)
         {
             Assert.True(Phone.WaitForText(testo), Phone.Screen);
@@ -186,10 +185,18 @@ namespace AlleLin.Tests
             {
                 Attendi(Home);
                 Phone.Do("tap " + riquadro + " |");
+                if (riquadro == "Prenotazione")
+                {
+                    // The facility has A.L.P.I.: the tile first asks which booking; the prescription page has the "?".
+                    Attendi("SSN");
+                    Phone.Do("tap SSN");
+                }
                 Attendi(Aiuto);
                 Phone.Do("tap " + Aiuto);
                 Sfoglia(tutorial);
                 Phone.Do("back");
+                if (riquadro == "Prenotazione")
+                    Phone.Do("back");
             }
             ApriImpostazioni();
             Phone.Do("tap " + Aiuto);
