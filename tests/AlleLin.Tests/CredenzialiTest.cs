@@ -16,7 +16,7 @@ namespace AlleLin.Tests
         }
 
         [Fact]
-        public void UnaPersonaSiRegistraInTrePassiEPoiAccede()
+        public void APersonRegistersInThreeStepsThenLogsIn()
         {
             ApriRegistrazione();
             Phone.Do("type Username laura.b");
@@ -64,7 +64,7 @@ namespace AlleLin.Tests
         }
 
         [Fact]
-        public void IlPassoRifiutatoMostraGliErroriDeiCampiERestaSulPasso()
+        public void ARefusedStepShowsTheFieldErrorsAndStaysOnTheStep()
         {
             ApriRegistrazione();
             Phone.Do("tap Avanti");
@@ -94,7 +94,7 @@ namespace AlleLin.Tests
         }
 
         [Fact]
-        public void LoUsernameArrivaPerEmailSoloConUnaStrutturaPreferitaSalvata()
+        public void TheUsernameIsSentByEMailOnlyWithAStoredPreferredFacility()
         {
             // At a start the route load wipes the stored preferred facility; a log-out keeps it.
             Avvia();
@@ -115,7 +115,7 @@ namespace AlleLin.Tests
         }
 
         [Fact]
-        public void IlPinDellEmailPermetteDiScegliereUnaPasswordCheAccede()
+        public void ThePinOfTheEMailLetsChooseAPasswordThatLogsIn()
         {
             Avvia();
             ChiediDaLogin("Password");
@@ -141,7 +141,7 @@ namespace AlleLin.Tests
         }
 
         [Fact]
-        public void UnPinSbagliatoNonFaScegliereLaPassword()
+        public void AWrongPinDoesNotLetChooseThePassword()
         {
             Avvia();
             ChiediDaLogin("Password");

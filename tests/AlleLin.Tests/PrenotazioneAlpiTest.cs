@@ -39,7 +39,7 @@ namespace AlleLin.Tests
         }
 
         [Fact]
-        public void PrenotaUnaVisitaAlpiSceltiMedicoEData()
+        public void AnAlpiVisitIsBookedByDoctorAndDate()
         {
             ScegliMedicoEData();
             var slot = Stato.Data.alpi.agende.Single(a => a.id == "ALPI-1").Liberi.First();
@@ -60,7 +60,7 @@ namespace AlleLin.Tests
         }
 
         [Fact]
-        public void ConfermaSenzaContattoScelto()
+        public void ConfirmingWithoutAChosenContactIsStopped()
         {
             ScegliMedicoEData();
             Phone.Do("tap Conferma");

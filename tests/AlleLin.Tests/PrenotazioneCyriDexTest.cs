@@ -25,7 +25,7 @@ namespace AlleLin.Tests
         }
 
         [Fact]
-        public void PrenotaAllaStrutturaCyriDexDopoLaSceltaDelReparto()
+        public void CyriDexBookingAfterChoosingTheDepartment()
         {
             InviaImpegnativa("4000000001");
             Assert.True(Phone.WaitFor(() => Phone.PendingAlert != null, TimeSpan.FromSeconds(20)));
@@ -54,7 +54,7 @@ namespace AlleLin.Tests
         }
 
         [Fact]
-        public void ImpegnativaDiUnAltroAssistitoRifiutata()
+        public void APrescriptionOfAnotherPatientIsRefused()
         {
             InviaImpegnativa("4000000002");
             Vedi("non è intestata a Mario Rossi");

@@ -9,7 +9,7 @@ namespace AlleLin.Tests
         static void Vedi(string testo) => Assert.True(Phone.WaitForText(testo, TimeSpan.FromSeconds(20)), "not on the screen: " + testo + "\n" + Phone.Screen);
 
         [Fact]
-        public void ConLoScreeningAttivoLaPrenotazioneSsnMostraLeCampagneDelContatto()
+        public void WithScreeningOnSsnBookingShowsTheContactsCampaigns()
         {
             // The ASL with screening on, and A.L.P.I. too so that the Prenota tile offers the SSN choice,
             // without its own second login.
