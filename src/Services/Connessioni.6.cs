@@ -248,10 +248,10 @@ namespace AlleLin.Services
                     {
                         var str = new Rest<Medici, ObservableCollection<Prestazioni>>();
                         var strutturaPreferita = await SecureStorage.GetAsync("strutturaPreferita");
-                        // On this branch the doctor filter is passed as a query parameter, so
+                        // On this branch the doctor filter is passed as the query suffix, so
                         // medico has to be non-null here. A null medico throws, and the catch
                         // below turns that into a 500 response with the generic message.
-                        var response = await str.ConnessioneGetParams(urlMedici, new Dictionary<string, object> { { "idRisorsaEsternaMedico", medico.IDRisorsaEsterna } }, strutturaPreferita).ConfigureAwait(true);
+                        var response = await str.ConnessioneGet(urlMedici + "?idRisorsaEsternaMedico=" + medico.IDRisorsaEsterna, strutturaPreferita).ConfigureAwait(true);
                         return response;
                     }
                     else
@@ -304,10 +304,11 @@ namespace AlleLin.Services
                     var str = new Rest<Prestazioni, ObservableCollection<PrenotazioneAlpi>>();
                     var strutturaPreferita = await SecureStorage.GetAsync("strutturaPreferita");
                     
-                    // The query parameters come from prest and dataRicerca. For example, IDAgenda
+                    // The query string is built by hand. With the default dataRicerca of "" the
+                    // request ends in "&dataRicerca=" with an empty value. For example, IDAgenda
                     // 42 and date "2024-01-10" give "?idAgenda=42&dataRicerca=2024-01-10". A null
                     // prest throws and ends in the catch with status 500.
-                    var response = await str.ConnessioneGetParams(urlDate, new Dictionary<string, object> { { "idAgenda", prest.IDAgenda }, { "dataRicerca", dataRicerca } }, strutturaPreferita).ConfigureAwait(true);
+                    var response = await str.ConnessioneGet(urlDate + "?idAgenda=" + prest.IDAgenda + "&dataRicerca=" + dataRicerca, strutturaPreferita).ConfigureAwait(true);
                     return response;
                 }
                 else
