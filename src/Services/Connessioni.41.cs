@@ -1,5 +1,7 @@
 using AlleLin.Models;
 using AlleLin.Models.Alpi;
+using AlleLin.Models.ConaCup;
+using AlleLin.Models.MediciGenerali;
 using AlleLin.Models.ResponseConnessioni;
 using AlleLin.Models.ResponseConnessioni.WebHospital;
 using AlleLin.Models.Utenze;

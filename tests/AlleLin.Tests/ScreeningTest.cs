@@ -9,18 +9,20 @@ namespace AlleLin.Tests
         static void Vedi(string testo) => Assert.True(Phone.WaitForText(testo, TimeSpan.FromSeconds(20)), "not on the screen: " + testo + "\n" + Phone.Screen);
 
         [Fact]
-        public void WithScreeningOnSsnBookingShowsTheContactsCampaigns()
+        public void WithScreeningOnTheBookingTileShowsTheContactsCampaigns()
         {
-            // The ASL with screening on, and A.L.P.I. too so that the Prenota tile offers the SSN choice,
-            // without its own second login.
-            Stato.Struttura("150902").loginStruttura = false;
-            Stato.Struttura("150902").abilitazioni["alpi"] = true;
+            // Mario's preferred facility is the ASL, with screening on and no A.L.P.I.: the Prenotazione
+            // tile opens the screening tabs after the facility's own login.
             Stato.Data.accounts[0].utente["strutturaPreferita"] = "150902";
             Accedi();
-            Vedi("Prenotazione");
+            Attendi("ACCESSO PER SERVIZI ASL");
+            Phone.Do("type 1 MRSS80");
+            Phone.Do("type 2 Asl-2024");
+            Phone.Do("tap Accedi");
+            Attendi("effettuato");
+            Phone.Answer("ok");
+            Vedi("Prenotazione |");
             Phone.Do("tap Prenotazione");
-            Vedi("SSN");
-            Phone.Do("tap SSN");
             Vedi("Impegnativa*  [3] Screening");
             Phone.Do("tap Screening");
             Phone.Do("tap Rossi Mario");

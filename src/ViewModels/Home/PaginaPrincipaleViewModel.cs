@@ -267,14 +267,13 @@ namespace AlleLin.ViewModels.Home
             var inserimentoImpegnativa = new InserimentoImpegnativa();
             inserimentoImpegnativa.BindingContext =
                 new PrenotazioneViewModel(false, null, null);
-            // The screening tabbed page built here is not pushed: with the facility's alpi flag on,
-            // the choice page opens (SSN, which shows the screening page when screening is on, or
-            // A.L.P.I.); otherwise InserimentoImpegnativa.
-            new TabbedPageScreening {BindingContext = new PrenotazioneViewModel(false, null, null)};
+            // With the facility's alpi flag on, the choice page opens (SSN or A.L.P.I.); otherwise
+            // the screening tabbed page built here when screening is on, else InserimentoImpegnativa.
+            var pageScreening = new TabbedPageScreening {BindingContext = new PrenotazioneViewModel(false, null, null)};
             // ConfigureAwait(false) can resume off the UI thread, so IsBusy may be set from a
             // background thread after the push.
             await Application.Current.MainPage.Navigation
-                .PushAsync(BooleanDiControllo.IsEnableServizi.alpi ? new Views.Prenotazione.SceltaTipoPrenotazione.TipoPrenotazionePage() : (Page)inserimentoImpegnativa)
+                .PushAsync(BooleanDiControllo.IsEnableServizi.alpi ? new Views.Prenotazione.SceltaTipoPrenotazione.TipoPrenotazionePage() : BooleanDiControllo.IsEnableServizi.screening ? pageScreening : (Page)inserimentoImpegnativa)
                 .ConfigureAwait(false);
             IsBusy = false;
         }
