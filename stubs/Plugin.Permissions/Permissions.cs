@@ -1,8 +1,7 @@
 // Stands in for Plugin.Permissions (CrossPermissions, Abstractions.Permission/PermissionStatus):
 // like an Android phone, a permission not yet granted reads Denied; RequestPermissionsAsync asks
 // the person once per permission ("Allow AlleLin to ...?" Allow/Deny, through Xamarin.Forms
-// DisplayAlert on the main thread) and remembers the answer until the app process ends
-// (tests: CrossPermissions.Reset()).
+// DisplayAlert on the main thread) and remembers the answer until the app process ends.
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using Plugin.Permissions.Abstractions;
@@ -19,9 +18,7 @@ namespace Plugin.Permissions
 {
     public class CrossPermissions
     {
-        public static CrossPermissions Current { get; private set; } = new CrossPermissions();
-
-        public static void Reset() => Current = new CrossPermissions();
+        public static CrossPermissions Current { get; } = new CrossPermissions();
 
         readonly Dictionary<Permission, PermissionStatus> answers = new Dictionary<Permission, PermissionStatus>();
 

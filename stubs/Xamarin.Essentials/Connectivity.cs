@@ -1,6 +1,6 @@
 // Stands in for Xamarin.Essentials.Connectivity: the phone is on the Internet when one of the
 // machine's non-loopback network interfaces is up; ConnectivityChanged follows the machine's
-// address changes. Tests can force an answer with Connectivity.Simulate(access) (null = the machine).
+// address changes.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -22,7 +22,6 @@ namespace Xamarin.Essentials
 
     public static class Connectivity
     {
-        static NetworkAccess? simulated;
         static NetworkAccess last;
         static bool watching;
         static EventHandler<ConnectivityChangedEventArgs> changed;
@@ -30,7 +29,7 @@ namespace Xamarin.Essentials
         static IEnumerable<NetworkInterface> Up => NetworkInterface.GetAllNetworkInterfaces()
             .Where(i => i.OperationalStatus == OperationalStatus.Up && i.NetworkInterfaceType != NetworkInterfaceType.Loopback);
 
-        public static NetworkAccess NetworkAccess => simulated ?? (Up.Any() ? NetworkAccess.Internet : NetworkAccess.None);
+        public static NetworkAccess NetworkAccess => Up.Any() ? NetworkAccess.Internet : NetworkAccess.None;
 
         static IEnumerable<ConnectionProfile> Profiles => NetworkAccess == NetworkAccess.None ? new ConnectionProfile[0] : Up.Select(i =>
             i.NetworkInterfaceType == NetworkInterfaceType.Wireless80211 ? ConnectionProfile.WiFi
@@ -45,8 +44,6 @@ namespace Xamarin.Essentials
             }
             remove => changed -= value;
         }
-
-        public static void Simulate(NetworkAccess? access) { simulated = access; Check(); }
 
         static void Check()
         {

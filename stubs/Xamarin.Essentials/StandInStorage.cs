@@ -12,16 +12,13 @@ namespace Xamarin.Essentials
     {
         static readonly Dictionary<string, Dictionary<string, string>> files = new Dictionary<string, Dictionary<string, string>>();
         static bool memory;
-        static string folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "AlleLin");
+        static readonly string folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "AlleLin");
 
         // The data folder; in memory mode a per-process temporary folder (FileSystem.CacheDirectory lives under it).
         public static string Folder => Directory.CreateDirectory(memory ? Path.Combine(Path.GetTempPath(), "AlleLin-" + Environment.ProcessId) : folder).FullName;
 
         // Tests: a freshly installed phone whose stored values live only in memory (each call starts empty).
         public static void UseMemory() { lock (files) { memory = true; files.Clear(); } }
-
-        // Keep the values in JSON files under path (the default is LocalApplicationData/AlleLin).
-        public static void UseFolder(string path) { lock (files) { memory = false; folder = path; files.Clear(); } }
 
         internal static T Use<T>(string file, Func<Dictionary<string, string>, T> work, bool save = false)
         {

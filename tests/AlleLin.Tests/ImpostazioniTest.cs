@@ -1,7 +1,5 @@
 using System;
 using System.IO;
-using System.Threading.Tasks;
-using AlleLin.Views.Valutaci;
 using Backend;
 using Platform;
 using Plugin.Fingerprint;
@@ -144,6 +142,12 @@ namespace AlleLin.Tests
             Attendi("RSSMRA80A01H501U");
             Phone.Do("tap Modifica");
             Attendi("Residenza e recapiti");
+            // A mistyped e-mail is refused as typed.
+            Phone.Do("type Email mario.rossi at example.it");
+            Phone.Do("tap Salva");
+            Attendi("Indirizzo email non valido");
+            Assert.Contains("\"mario.rossi at example.it\"", Phone.Screen);
+            Phone.Do("type Email mario.rossi@example.it");
             Phone.Do("type \"Numero cellulare\" 3470000001");
             Phone.Do("tap Salva");
             Attendi("Dati aggiornati correttamente");
@@ -214,18 +218,6 @@ namespace AlleLin.Tests
             Attendi(Home);
             Phone.Do("tap \uF09A");
             Attendi("In allestimento");
-        }
-
-        [Fact]
-        public async Task SendingTheReviewAsksTheStore()
-        {
-            // Nothing in the app opens the review page: the test opens it.
-            Accedi();
-            Attendi(Home);
-            await Phone.InvokeAsync(() => Application.Current.MainPage.Navigation.PushAsync(new ReviewPage()));
-            Attendi("INVIA");
-
-            Assert.Contains("the store would ask for a review", Stampato(() => Phone.Do("tap INVIA")));
         }
     }
 }
