@@ -34,18 +34,20 @@ namespace AlleLin.Tests
 
         Prenotazione Prenotazione(string id) => Stato.Data.appuntamenti.SingleOrDefault(p => p.id == id);
 
+        // Giulia's prescriptions are exempt (E01): nothing to pay.
         [Theory]
-        [InlineData("150901", "Mario", "1500A1000000009")]
-        [InlineData("150902", "Mario", "1500B2000000009")]
-        [InlineData("150903", "Giulia", "1500C3000000009")]
-        [InlineData("150904", "Mario", "1500D4000000009")]
-        public void ListsTheContactsAppointmentsOfEachFamily(string struttura, string contatto, string nre)
+        [InlineData("150901", "Giulia", "1500A1000000008", "€0.00")]
+        [InlineData("150902", "Mario", "1500B2000000009", "€15.49")]
+        [InlineData("150903", "Giulia", "1500C3000000009", "€0.00")]
+        [InlineData("150904", "Mario", "1500D4000000009", "€23.00")]
+        public void ListsTheContactsAppointmentsOfEachFamily(string struttura, string contatto, string nre, string importo)
         {
             // Mario's ASL account shares the app password, so no second login is asked.
             Stato.Data.accounts[0].credenzialiStruttura["150902"].password = "Password1!";
             ApriAppuntamenti(contatto, struttura);
             Attendi(nre);
             Assert.Contains("Cedolino", Phone.Screen);
+            Assert.Contains(importo, Phone.Screen);
         }
 
         [Fact]
@@ -67,7 +69,7 @@ namespace AlleLin.Tests
             Phone.Do("tap Annulla");
             Attendi("più di 30 giorni");
             Phone.Answer("si");
-            Attendi("Vuoi annullare la prenotazione");
+            Attendi("Vuoi annullare la prenotazione 1500A1000000009?");
             Phone.Answer("si");
             Attendi("è stata annullata");
             Phone.Answer("ok");
@@ -149,11 +151,15 @@ namespace AlleLin.Tests
             Assert.Contains("Impegnativa: 1500A1000000009", pdf);
         }
 
-        [Fact]
-        public void TheVisitIsAddedToTheCalendarAsIcs()
+        // WebHospital gives the visit's time; the ASL only its day, an all-day entry.
+        [Theory]
+        [InlineData("150901", "P0001", "DTSTART:yyyyMMdd'T'HHmmss")]
+        [InlineData("150902", "P0004", "DTSTART;VALUE=DATE:yyyyMMdd")]
+        public void TheVisitIsAddedToTheCalendarAsIcs(string struttura, string prenotazione, string inizioEvento)
         {
             DateTime inizio = DateTime.Now;
-            ApriAppuntamenti();
+            Stato.Data.accounts[0].credenzialiStruttura["150902"].password = "Password1!";
+            ApriAppuntamenti(struttura: struttura);
             Attendi("Aggiungi al calendario");
             // The first tap only asks the calendar permissions (Attendi allows them), the second writes.
             Phone.Do("tap Aggiungi al calendario");
@@ -161,8 +167,8 @@ namespace AlleLin.Tests
             Phone.Do("tap Aggiungi al calendario");
 
             string ics = Scritto(".ics", inizio);
-            Assert.Contains("SUMMARY:Appuntamento Prima visita oculistica", ics);
-            Assert.Contains("DTSTART:" + Cup.Dt(Prenotazione("P0001").appuntamenti[0].quando).ToString("yyyyMMdd'T'HHmmss"), ics);
+            Assert.Contains("SUMMARY:Appuntamento ", ics);
+            Assert.Contains(Cup.Dt(Prenotazione(prenotazione).appuntamenti[0].quando).ToString(inizioEvento), ics);
         }
 
         [Fact]

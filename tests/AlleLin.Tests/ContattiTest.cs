@@ -43,11 +43,12 @@ namespace AlleLin.Tests
             Attendi("Dati compilati automaticamente");
             Phone.Do("tap Avanti");
             Attendi("Residenza e recapiti");
-            Phone.Do("type Cittadinanza Italia");
-            Phone.Do("type \"Provincia di residenza\" Milano");
-            Phone.Do("type \"Comune di residenza\" Milano");
+            Phone.Do("pick Cittadinanza Italia");
+            Phone.Do("pick Provincia Milano");
+            Attendi("Sesto San Giovanni");
+            Phone.Do("pick Comune Milano");
             Phone.Do("type \"Indirizzo di residenza\" Via Torino 5");
-            Phone.Do("type \"Stato civile\" Coniugato/a");
+            Phone.Do("pick \"Stato civile\" Coniugato/a");
             Phone.Do("type \"Numero cellulare\" 3471234567");
             Phone.Do("tap Salva");
             Attendi("aggiunto alla tua rubrica");
@@ -67,7 +68,7 @@ namespace AlleLin.Tests
             Attendi("RSSGLI15E45H501D");
             Phone.Do("tap Modifica");
             Attendi("Residenza e recapiti");
-            Phone.Do("type Cittadinanza Italia");
+            Phone.Do("pick Cittadinanza Italia");
             Phone.Do("type \"Numero cellulare\" 3479999999");
             Phone.Do("tap Salva");
             Attendi("UTENTE PRINCIPALE");

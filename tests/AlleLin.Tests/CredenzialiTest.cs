@@ -26,6 +26,9 @@ namespace AlleLin.Tests
             Phone.Do("type \"Ripeti email\" laura.bianchi@example.it");
             Phone.Do("tap Avanti");
             Attendi("Codice tessera sanitaria");
+            // Sent empty, the step is refused; the fields the codes fill lose their errors.
+            Phone.Do("tap Avanti");
+            Attendi("Inserisci il nome");
 
             Phone.Do("tap Scansiona");
             Attendi("type the code the camera sees");
@@ -37,6 +40,7 @@ namespace AlleLin.Tests
             Phone.Answer("si");
             Attendi("Dati compilati dal codice fiscale");
             Assert.Contains("Entry 'Data di nascita (aaaa-mm-gg)' = \"1990-03-12\"", Phone.Screen);
+            Assert.DoesNotContain("Inserisci il nome", Phone.Screen);
             Phone.Do("tap Avanti");
 
             Attendi("Stato civile");

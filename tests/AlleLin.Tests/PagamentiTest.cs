@@ -79,6 +79,7 @@ namespace AlleLin.Tests
             ApriPagamenti("Paga");
             Phone.Do("tap Rossi Mario");
             Attendi("1500B2000000009");
+            Assert.Contains("Importo: €15.49", Phone.Screen);
             Pagato("ACC0004");
             Phone.Do("tap glyph");
             Assert.True(Phone.WaitForText("rimborsabile"), Phone.Screen);

@@ -385,7 +385,7 @@ namespace Backend.Routes
         {
             var items = p.appuntamenti.OrderBy(x => Cup.Dt(x.quando)).Select(x => (x, a: Cup.Ag(c, x.agenda), t: Cup.Dt(x.quando))).ToList();
             bool mod = Cup.Modificabile(p), ssn = p.tipo == "S";
-            string importo = Cup.Euro(items.Sum(i => Cup.Num(i.a?.importo))), primo = Cup.D(Cup.Primo(p)), ann = mod ? "" : Cup.Entro48;
+            string importo = Cup.Euro(string.IsNullOrEmpty(p.codiceEsenzione) ? items.Sum(i => Cup.Num(i.a?.importo)) : 0), primo = Cup.D(Cup.Primo(p)), ann = mod ? "" : Cup.Entro48;
             var pag = c.d.pagamenti.FirstOrDefault(x => x.prenotazione == p.id);
             switch (flusso)
             {

@@ -40,7 +40,14 @@ namespace Backend.Routes
             api.MapPost(Api.Key("converticodicefiscale"), async (HttpRequest req) =>
             {
                 var o = await Body(req);
-                lock (s.Lock) return Api.Ok(Converti(s, o, req.Query["scenario"] == "0"));
+                lock (s.Lock)
+                {
+                    // Errors of fields the conversion filled no longer hold.
+                    Converti(s, o, req.Query["scenario"] == "0");
+                    foreach (var k in new[] { "nome", "cognome", "scadenzaTS", "dataNascita", "sesso", "luogoDiNascita" })
+                        if (!string.IsNullOrWhiteSpace(Str(o, k))) Pulisci(o, char.ToUpperInvariant(k[0]) + k[1..]);
+                    return Api.Ok(o);
+                }
             });
 
             // Steps: 1 account, 2 personal data, 3 residence and contacts (then the account is created). Body and answer DatiUtenza.
@@ -214,7 +221,7 @@ namespace Backend.Routes
             var sc = s.Data.statiCivili.Find(x => Eq(x.descrizione, Str(o, "statoCivile"))) ?? s.Data.statiCivili.Find(x => x.id == Str(o, "codStatoCivile"));
             if (sc == null) Err(o, e, "StatoCivile", "Scegli lo stato civile");
             else (o["statoCivile"], o["codStatoCivile"]) = (sc.descrizione, sc.id);
-            string cell = Tel(Str(o, "numeroCellulare")), fisso = Tel(Str(o, "numeroFisso")), m = Tel(Str(o, "email"));
+            string cell = Tel(Str(o, "numeroCellulare")), fisso = Tel(Str(o, "numeroFisso")), m = Tel(Str(o, "email")) == "" ? "" : Str(o, "email").Trim();
             (o["numeroCellulare"], o["numeroFisso"], o["email"]) = (cell, fisso, m);
             if (cell == "" && fisso == "") Err(o, e, "NumeroCellulare", "Inserisci almeno un numero di telefono");
             else if (cell != "" && !Regex.IsMatch(cell, @"^(\+39)?3\d{8,9}$")) Err(o, e, "NumeroCellulare", "Numero di cellulare non valido");
@@ -224,7 +231,7 @@ namespace Backend.Routes
         }
 
         // Blank for the app's "Non disponibile" placeholder; phone numbers without spaces, dots or dashes.
-        static string Tel(string v) => v == null || v.StartsWith("Non dispon") ? "" : v.Contains('@') ? v.Trim() : Regex.Replace(v, @"[\s./-]", "");
+        static string Tel(string v) => v == null || v.StartsWith("Non dispon") ? "" : Regex.Replace(v, @"[\s./-]", "");
 
         // A codice fiscale sent: checked and decoded (birth date, sex, birthplace); the Sistema TS data when it knows the
         // person. None sent: computed from cognome, nome, dataNascita, sesso and the birthplace.

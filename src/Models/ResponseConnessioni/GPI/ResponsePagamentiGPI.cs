@@ -1,9 +1,10 @@
 using System.Collections.Generic;
+using Newtonsoft.Json;
 
 namespace AlleLin.Models.ResponseConnessioni.GPI
 {
     /// <summary>
-    /// GPI payment summary for one prescription; the total stays a string as sent.
+    /// GPI payment summary for one prescription; the total (importoTotale) stays a string as sent.
     /// </summary>
     public class ResponsePagamentiGPI
     {
@@ -11,7 +12,8 @@ namespace AlleLin.Models.ResponseConnessioni.GPI
         public string dataEmissioneRicetta { get; set; }
         public string classePriorita { get; set; }
         public string idTransazione { get; set; }
-        public string importoTotale { get; set; }
+        [JsonProperty("importoTotale")]
+        public string importo { get; set; }
 
         /// <summary>
         /// Null when the backend omits the list.

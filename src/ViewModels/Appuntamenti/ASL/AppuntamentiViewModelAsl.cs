@@ -457,7 +457,7 @@ namespace AlleLin.ViewModels.Appuntamenti.ASL
                         Location = appuntamento.appuntamenti[i].ambulatorio.ubicazioneStruttura + ", " + Models.StruttureResources.StruttureResources.strutturaPreferita.nomeStruttura,
                         Created = new CalDateTime(DateTime.UtcNow),
                         Description = appuntamento.appuntamenti[i].desPrestazione,
-                        Start = new CalDateTime(Convert.ToDateTime(appuntamento.appuntamenti[i].dataAppuntamento, Models.StaticClass.StaticVariable.cultureInfo)),
+                        Start = new CalDateTime(DateOnly.FromDateTime(Convert.ToDateTime(appuntamento.appuntamenti[i].dataAppuntamento, Models.StaticClass.StaticVariable.cultureInfo))),
                         Uid = Guid.NewGuid().ToString()
                     };
                     ev.Add(eve);

@@ -461,7 +461,7 @@ namespace AlleLin.ViewModels.Appuntamenti.FennoDex
                         Alarms = { prom },
                         Created = new CalDateTime(DateTime.UtcNow),
                         Description = appuntamento.appuntamenti[i].desPrestazione + " " + appuntamento.appuntamenti[i].ambulatorio.ubicazioneStruttura,
-                        Start = new CalDateTime(Convert.ToDateTime(appuntamento.appuntamenti[i].dataAppuntamento, StaticVariable.cultureInfo)),
+                        Start = new CalDateTime(DateOnly.FromDateTime(Convert.ToDateTime(appuntamento.appuntamenti[i].dataAppuntamento, StaticVariable.cultureInfo))),
                         Uid = Guid.NewGuid().ToString()
                     });
                 }

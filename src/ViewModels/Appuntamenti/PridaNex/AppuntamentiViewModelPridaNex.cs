@@ -468,7 +468,7 @@ namespace AlleLin.ViewModels.Appuntamenti.PridaNex
                         Location = appuntamento.appuntamenti[i].desStruttura + " " + appuntamento.appuntamenti[i].desAmbulatorio + " " + StruttureResources.strutturaPreferita.nomeStruttura,
                         Created = new CalDateTime(DateTime.UtcNow),
                         Description = appuntamento.appuntamenti[i].desPrestazione + " " + appuntamento.appuntamenti[i].ambulatorio.descrizione,
-                        Start = new CalDateTime(Convert.ToDateTime(appuntamento.appuntamenti[i].dataAppuntamento, StaticVariable.cultureInfo)),
+                        Start = new CalDateTime(DateOnly.FromDateTime(Convert.ToDateTime(appuntamento.appuntamenti[i].dataAppuntamento, StaticVariable.cultureInfo))),
                         Uid = Guid.NewGuid().ToString(),
                     });
                 }

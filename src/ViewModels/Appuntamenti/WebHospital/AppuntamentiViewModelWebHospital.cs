@@ -651,7 +651,7 @@ namespace AlleLin.ViewModels.Appuntamenti.WebHospital
                 for (int c = 0; c < appuntamento.appuntamenti.Count; c++)
                 {
                     // A visit with a time becomes a one-hour event starting at that time. Without
-                    // a time, start and end are both midnight of the visit day.
+                    // a time, start and end are both the visit day, as a date-only value.
                     if (!string.IsNullOrWhiteSpace(appuntamento.appuntamenti[c].oraAppuntamento))
                     {
                         calendar.Events.Add(new CalendarEvent
@@ -679,8 +679,8 @@ namespace AlleLin.ViewModels.Appuntamenti.WebHospital
                             Location = appuntamento.appuntamenti[c].reparto.ubicazioneReparto + ", " + StruttureResources.strutturaPreferita.nomeStruttura,
                             Created = new Ical.Net.DataTypes.CalDateTime(DateTime.UtcNow),
                             Description = appuntamento.appuntamenti[c].desPrestazione + " " + appuntamento.appuntamenti[c].reparto.desReparto,
-                            Start = new Ical.Net.DataTypes.CalDateTime(Convert.ToDateTime(DateTime.ParseExact(appuntamento.appuntamenti[c].dataAppuntamento, "dd/MM/yyyy", StaticVariable.cultureInfo))),
-                            End = new Ical.Net.DataTypes.CalDateTime(Convert.ToDateTime(DateTime.ParseExact(appuntamento.appuntamenti[c].dataAppuntamento, "dd/MM/yyyy", StaticVariable.cultureInfo))),
+                            Start = new Ical.Net.DataTypes.CalDateTime(DateOnly.FromDateTime(DateTime.ParseExact(appuntamento.appuntamenti[c].dataAppuntamento, "dd/MM/yyyy", StaticVariable.cultureInfo))),
+                            End = new Ical.Net.DataTypes.CalDateTime(DateOnly.FromDateTime(DateTime.ParseExact(appuntamento.appuntamenti[c].dataAppuntamento, "dd/MM/yyyy", StaticVariable.cultureInfo))),
                             Uid = Guid.NewGuid().ToString()
                         });
                     }
