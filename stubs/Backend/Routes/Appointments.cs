@@ -105,6 +105,8 @@ namespace Backend.Routes
         public static string Giorno(DateTime t) => Giorni[(int)t.DayOfWeek];
         public static string Euro(decimal v) => v.ToString("0.00", CultureInfo.InvariantCulture);
         public static decimal Num(string v) => decimal.TryParse(v, NumberStyles.Number, CultureInfo.InvariantCulture, out var x) ? x : 0;
+        // What a booking charges: its visits' prices, nothing when the prescription is exempt.
+        public static decimal DaPagare(Prenotazione p, IEnumerable<string> importi) => string.IsNullOrEmpty(p.codiceEsenzione) ? importi.Sum(Num) : 0;
 
         // Reading bodies: names as the app's models declare them, else in any case (Newtonsoft reads them so); a model
         // with both codiceFiscale and CodiceFiscale sends both, so the body is parsed case-sensitively.
@@ -198,7 +200,7 @@ namespace Backend.Routes
             };
             foreach (var s in slot) s.a.Liberi.Remove(s.t);
             c.d.appuntamenti.Add(p);
-            decimal importo = string.IsNullOrEmpty(p.codiceEsenzione) ? slot.Sum(s => Num(s.a.importo)) : 0;
+            decimal importo = DaPagare(p, slot.Select(s => s.a.importo));
             if (importo > 0)
             {
                 string n = c.Id("");
@@ -385,7 +387,7 @@ namespace Backend.Routes
         {
             var items = p.appuntamenti.OrderBy(x => Cup.Dt(x.quando)).Select(x => (x, a: Cup.Ag(c, x.agenda), t: Cup.Dt(x.quando))).ToList();
             bool mod = Cup.Modificabile(p), ssn = p.tipo == "S";
-            string importo = Cup.Euro(string.IsNullOrEmpty(p.codiceEsenzione) ? items.Sum(i => Cup.Num(i.a?.importo)) : 0), primo = Cup.D(Cup.Primo(p)), ann = mod ? "" : Cup.Entro48;
+            string importo = Cup.Euro(Cup.DaPagare(p, items.Select(i => i.a?.importo))), primo = Cup.D(Cup.Primo(p)), ann = mod ? "" : Cup.Entro48;
             var pag = c.d.pagamenti.FirstOrDefault(x => x.prenotazione == p.id);
             switch (flusso)
             {

@@ -221,7 +221,7 @@ namespace Backend.Routes
             var sc = s.Data.statiCivili.Find(x => Eq(x.descrizione, Str(o, "statoCivile"))) ?? s.Data.statiCivili.Find(x => x.id == Str(o, "codStatoCivile"));
             if (sc == null) Err(o, e, "StatoCivile", "Scegli lo stato civile");
             else (o["statoCivile"], o["codStatoCivile"]) = (sc.descrizione, sc.id);
-            string cell = Tel(Str(o, "numeroCellulare")), fisso = Tel(Str(o, "numeroFisso")), m = Tel(Str(o, "email")) == "" ? "" : Str(o, "email").Trim();
+            string cell = Tel(Str(o, "numeroCellulare")), fisso = Tel(Str(o, "numeroFisso")), m = Valore(Str(o, "email"));
             (o["numeroCellulare"], o["numeroFisso"], o["email"]) = (cell, fisso, m);
             if (cell == "" && fisso == "") Err(o, e, "NumeroCellulare", "Inserisci almeno un numero di telefono");
             else if (cell != "" && !Regex.IsMatch(cell, @"^(\+39)?3\d{8,9}$")) Err(o, e, "NumeroCellulare", "Numero di cellulare non valido");
@@ -230,8 +230,9 @@ namespace Backend.Routes
             return e;
         }
 
-        // Blank for the app's "Non disponibile" placeholder; phone numbers without spaces, dots or dashes.
-        static string Tel(string v) => v == null || v.StartsWith("Non dispon") ? "" : Regex.Replace(v, @"[\s./-]", "");
+        // Blank for the app's "Non disponibile" placeholder, else trimmed; phone numbers without spaces, dots or dashes.
+        static string Valore(string v) => v == null || v.StartsWith("Non dispon") ? "" : v.Trim();
+        static string Tel(string v) => Regex.Replace(Valore(v), @"[\s./-]", "");
 
         // A codice fiscale sent: checked and decoded (birth date, sex, birthplace); the Sistema TS data when it knows the
         // person. None sent: computed from cognome, nome, dataNascita, sesso and the birthplace.
