@@ -107,7 +107,7 @@ namespace AlleLin.Services
                         oggettoVerifica.appuntamenti = appuntamento.appuntamenti;
 
                         Rest<object, Response<bool>> connessioneWeb = new Rest<object, Response<bool>>();
-                        HttpResponseMessage response = await connessioneWeb.ConnessionePost(oggettoVerifica, urlClinica, datiAutenticazione).ConfigureAwait(true);
+                        HttpResponseMessage response = await connessioneWeb.ConnessionePost(oggettoVerifica, datiAutenticazione, urlClinica).ConfigureAwait(true);
 
                         // The reply body is read as a Response<bool>, so its status and error come
                         // from the server.
