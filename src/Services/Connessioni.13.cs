@@ -168,7 +168,7 @@ namespace AlleLin.Services
                     // each day and month padded to two digits. In a custom format string "/" is
                     // the culture's date separator, so the character sent can differ between
                     // device locales.
-                    String dataInserimento = DateTime.Now.Date.ToString("dd/MM/yyyy");
+                    String dataInserimento = DateTime.Now.Date.ToString("dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture);
 
                     dynamic dynamicObj = new System.Dynamic.ExpandoObject();
                     if (!string.IsNullOrWhiteSpace(codCLiente)
@@ -230,7 +230,7 @@ namespace AlleLin.Services
                     String deviceToken = await Informazioni.GetAsyncDeviceToken().ConfigureAwait(true);
                     // The date is formatted in the same way as in Auth, with the same dependence
                     // on the device locale.
-                    String dataInserimento = DateTime.Now.Date.ToString("dd/MM/yyyy");
+                    String dataInserimento = DateTime.Now.Date.ToString("dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture);
 
 
                     dynamic dynamicObj = new System.Dynamic.ExpandoObject();

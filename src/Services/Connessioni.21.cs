@@ -60,7 +60,7 @@ namespace AlleLin.Services
                     dataDomani = dataDomani.AddDays(1);
                     // A 12 March date gives "13/03/yyyy". The search never starts on the
                     // appointment day itself.
-                    var param = dataDomani.ToString("dd/MM/yyyy");
+                    var param = dataDomani.ToString("dd/MM/yyyy", CultureInfo.InvariantCulture);
 
                     var strutturaPreferita = await SecureStorage.GetAsync("strutturaPreferita").ConfigureAwait(true);
 

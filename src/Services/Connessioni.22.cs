@@ -71,7 +71,7 @@ namespace AlleLin.Services
                             // Starts the search the day after the proposed slot: 05/03/2024
                             // becomes 06/03/2024. Formatted with the current culture, so the
                             // separator can differ from "/".
-                            dataRicerca = domaniDataAppuntamento.ToString("dd/MM/yyyy");
+                            dataRicerca = domaniDataAppuntamento.ToString("dd/MM/yyyy", CultureInfo.InvariantCulture);
 
                         }
                     }

@@ -406,7 +406,7 @@ namespace AlleLin.Services
 
                     // The search date is always today, formatted "dd/MM/yyyy" from the device
                     // clock, so this call looks for the first slot from today onwards.
-                    return await new Rest<List<dynamic>, List<ResponsePrimaDisponibilitaFennoDex>>().ConnessionePost(request, url, await SecureStorage.GetAsync("strutturaPreferita").ConfigureAwait(true), DateTime.Now.ToString("dd/MM/yyyy")).ConfigureAwait(true);
+                    return await new Rest<List<dynamic>, List<ResponsePrimaDisponibilitaFennoDex>>().ConnessionePost(request, url, await SecureStorage.GetAsync("strutturaPreferita").ConfigureAwait(true), DateTime.Now.ToString("dd/MM/yyyy", CultureInfo.InvariantCulture)).ConfigureAwait(true);
                 }
                 else
                 {
@@ -479,7 +479,7 @@ namespace AlleLin.Services
                         // already held is not offered again. Example: latest appointment
                         // 14/03/2024 gives "15/03/2024"; with no later appointment, tomorrow's
                         // date is sent.
-                        dataRicerca = prossimaData.AddDays(1).ToString("dd/MM/yyyy");
+                        dataRicerca = prossimaData.AddDays(1).ToString("dd/MM/yyyy", CultureInfo.InvariantCulture);
                     }
 
                     return await new Rest<dynamic, List<ResponsePrimaDisponibilitaFennoDex>>().ConnessionePost(request, url, await SecureStorage.GetAsync("strutturaPreferita").ConfigureAwait(true), dataRicerca).ConfigureAwait(true);

@@ -404,7 +404,7 @@ namespace AlleLin.ViewModels.Prenotazione.WebHospital.Alpi
                     ObservableCollection<PrenotazioneAlpi> test = new ObservableCollection<PrenotazioneAlpi>();
                     // Requests always start from the 1st of the target month. CiclaMese moves a
                     // current-month start to today.
-                    if(await CiclaMese("01/" + mese.ToString("MM/yy"), test).ConfigureAwait(true))
+                    if(await CiclaMese("01/" + mese.ToString("MM/yy", myCI), test).ConfigureAwait(true))
                     {
                         Proposte = new ObservableCollection<PrenotazioneAlpi>(test.OrderBy(c => Convert.ToDateTime(c.data + " " + c.ora + ":00", myCI)));
                         // An empty month gets one placeholder row with no codPrestazione.
@@ -450,7 +450,7 @@ namespace AlleLin.ViewModels.Prenotazione.WebHospital.Alpi
                 mese = mese.AddMonths(1);
 
                 ObservableCollection<PrenotazioneAlpi> test = new ObservableCollection<PrenotazioneAlpi>();
-                if (await CiclaMese("01/" + mese.ToString("MM/yy"), test).ConfigureAwait(true))
+                if (await CiclaMese("01/" + mese.ToString("MM/yy", myCI), test).ConfigureAwait(true))
                 {
                     Proposte = new ObservableCollection<PrenotazioneAlpi>(test.OrderBy(c => Convert.ToDateTime(c.data + " " + c.ora + ":00", myCI)));
                     if (Proposte.Count == 0)
