@@ -69,11 +69,13 @@ namespace AlleLin.Services
                         var result = await RestPost.ConnessionePost(Dati, UrlRicevutaPagamento, StrutturaPreferita).ConfigureAwait(true);
                         Response<bool> esito = new Response<bool>();
                         esito.errore = result.errore;
+                        esito.stato = result.stato;
                         // An empty or whitespace error counts as success. Only then is the
                         // returned data passed to the download handling.
                         if (string.IsNullOrWhiteSpace(result.errore))
                         {
                             DownloadClass.downloadFile(result.data);
+                            esito.data = true;
                         }
                         else
                         {
