@@ -54,8 +54,8 @@ namespace AlleLin.Services
                         user.progressivoImpegnativa = appuntamento.appuntamenti[0].progressivoImpegnativa;
                         var service = new Rest<dynamic, string>();
                         var response = await service.ConnessionePost(user, url, idStruttura).ConfigureAwait(true);
-                        // Only the server's error text is copied, so stato and data keep their
-                        // defaults here.
+                        // Only the server's error text is copied, so stato keeps its default
+                        // here.
                         Response<bool> risultato = new Response<bool>()
                         {
                             errore = response.errore
@@ -65,6 +65,7 @@ namespace AlleLin.Services
                         if (String.IsNullOrWhiteSpace(response.errore))
                         {
                             DownloadClass.downloadFile(response.data);
+                            risultato.data = true;
                             return risultato;
                         }
                         risultato.data = false;
