@@ -80,7 +80,7 @@ namespace AlleLin.Services
 
                 var rest = new Rest<object,string>();
 
-                var risultato = await rest.ConnessionePost(emailMemorizzata,jsonMaschera).ConfigureAwait(true);
+                var risultato = await rest.ConnessionePost(jsonMaschera,emailMemorizzata).ConfigureAwait(true);
 
                 return risultato;
             }
