@@ -90,9 +90,9 @@ namespace AlleLin.Services
                     return errorConnessione;
                 }
 
-                // Uses the same stored endpoint key as the CyriDex referral registration;
+                // Uses the stored ASL booking confirmation endpoint key;
                 // primaDisp and index are not read here.
-                string url = await SecureStorage.GetAsync(Preferenze.ACTION_PRESA_IN_CARICO).ConfigureAwait(true);
+                string url = await SecureStorage.GetAsync("ConfermaPrenotazioneAsl").ConfigureAwait(true);
                 if (!string.IsNullOrWhiteSpace(url))
                 {
                     return await new Rest<dynamic, string>().ConnessioneGet(url, await SecureStorage.GetAsync("strutturaPreferita").ConfigureAwait(true)).ConfigureAwait(true);

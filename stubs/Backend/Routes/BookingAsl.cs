@@ -36,8 +36,8 @@ namespace Backend.Routes
                 return Api.Ok(prime.Select(p => p == null ? new List<object>() : new List<object> { Proposta(p.Value.a, p.Value.t) }));
             });
 
-            // Confirm (the app reads this key, Preferenze.ACTION_PRESA_IN_CARICO, with a GET to confirm the ASL slots).
-            Cup.On(api, s, "GET", "presaInCarico", 2, (c, req, b) => Cup.Conferma(c, req));
+            // Confirm the ASL slots.
+            Cup.On(api, s, "GET", "ConfermaPrenotazioneAsl", 2, (c, req, b) => Cup.Conferma(c, req));
 
             Cup.On(api, s, "GET", "listaOfferteStruttureAsl", 2, (c, req, b) => Sedi(c, req));
 
