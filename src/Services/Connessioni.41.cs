@@ -118,7 +118,7 @@ namespace AlleLin.Services
                         appuntamento.codTipoPrenotazione == ClasseVocabolario.Vocabolario.PrioritaU ||
                         appuntamento.codTipoPrenotazione == ClasseVocabolario.Vocabolario.PrioritaM
                         || appuntamento.codTipoPrenotazione == ClasseVocabolario.Vocabolario.PrioritaMCovid)                    
-                        await Rete.conaCup.PrenotaSedeDescCASPASC(utente.synchrono,
+                        e1 = await Rete.conaCup.PrenotaSedeDescCASPASC(utente.synchrono,
                             utente.chiave, utente.cookie, tt, appuntamento.codContrattoPren,
                            id, appuntamento.accessoEC, appuntamento.codTipoPrenotazione,
                            appuntamento.codPrestazioneER, appuntamento.desPrestazione,
@@ -126,7 +126,7 @@ namespace AlleLin.Services
                            appuntamento.matrMedSpec, reserveNum:"")
                             .ConfigureAwait(true);
                     else
-                        await Rete.conaCup.PrenotaSedeDescCASPASC(utente.synchrono, utente.chiave, 
+                        e1 = await Rete.conaCup.PrenotaSedeDescCASPASC(utente.synchrono, utente.chiave, 
                             utente.cookie, tt, appuntamento.codContrattoPren, id,
                             appuntamento.accessoEC, appuntamento.codTipoPrenotazione,
                             appuntamento.codPrestazioneEC, appuntamento.desPrestazione,
