@@ -81,7 +81,7 @@ namespace AlleLin.Services
 								await SecureStorage.SetAsync("username", user).ConfigureAwait(true);
 								await SecureStorage.SetAsync("tokenLogin", result.data.token).ConfigureAwait(true);
 								await SecureStorage.SetAsync("password", pssw).ConfigureAwait(true);
-								await SecureStorage.SetAsync("strutturaPreferita", result.data.struttura_preferita).ConfigureAwait(true);
+								await SecureStorage.SetAsync("strutturaPreferita", result.data.struttura_preferita ?? "").ConfigureAwait(true);
 								if (string.IsNullOrWhiteSpace(result.data.struttura_preferita))
 								{
 									result.errore = Vocabolario.NessunaStrutturaPreferita;

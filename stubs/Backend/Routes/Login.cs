@@ -32,7 +32,7 @@ namespace Backend.Routes
                     var st = s.Struttura(Str(a.utente, "strutturaPreferita"));
                     var d = new JsonObject
                     {
-                        ["token"] = token, ["auth"] = true, ["struttura_preferita"] = st?.codice ?? "",
+                        ["token"] = token, ["auth"] = true, ["struttura_preferita"] = st?.codice,
                         ["loginStruttura"] = st?.loginStruttura ?? false, ["visualizzaTermini"] = !a.terminiAccettati,
                         ["prenotazionePending"] = a.prenotazioneSospesa,
                     };
