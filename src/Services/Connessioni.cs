@@ -156,7 +156,7 @@ namespace AlleLin.Services
                     return false;
                 }
 
-                // These five values must be read before the RemoveAll below, because it is the
+                // These six values must be read before the RemoveAll below, because it is the
                 // only copy they have; reordering these reads after the wipe would log the user
                 // out and drop the gateway token.
                 string username = await SecureStorage.GetAsync("username").ConfigureAwait(true);
@@ -164,9 +164,10 @@ namespace AlleLin.Services
                 string smartLogin = await SecureStorage.GetAsync("SmartLogin").ConfigureAwait(true);
                 string access_token_WsO2 = await SecureStorage.GetAsync("access_token_WsO2").ConfigureAwait(true);
                 string mailPin = await SecureStorage.GetAsync("mailPasswordSmarrita").ConfigureAwait(true);
+                string strutturaPreferita = await SecureStorage.GetAsync("strutturaPreferita").ConfigureAwait(true);
 
                 // RemoveAll wipes every stored key, including the service addresses saved by
-                // earlier route loads; only the five values read just above are written back, and
+                // earlier route loads; only the six values read just above are written back, and
                 // only when non-blank, so any other stored value is lost until the route responses
                 // below store it again.
                 SecureStorage.RemoveAll();
@@ -194,6 +195,11 @@ namespace AlleLin.Services
                 if (!string.IsNullOrWhiteSpace(mailPin))
                 {
                     await SecureStorage.SetAsync("mailPasswordSmarrita", mailPin).ConfigureAwait(true);
+                }
+
+                if (!string.IsNullOrWhiteSpace(strutturaPreferita))
+                {
+                    await SecureStorage.SetAsync("strutturaPreferita", strutturaPreferita).ConfigureAwait(true);
                 }
 
                 // The inner try separates failures of the route download from failures of the

@@ -100,7 +100,8 @@ namespace AlleLin.Tests
         [Fact]
         public void TheUsernameIsSentByEMailOnlyWithAStoredPreferredFacility()
         {
-            // At a start the route load wipes the stored preferred facility; a log-out keeps it.
+            // Before the first log-in no preferred facility is stored; then a log-out and a new
+            // start, whose route load empties the storage, keep it.
             Avvia();
             ChiediDaLogin("Username");
             Attendi("Errore nella lettura della struttura preferita");
@@ -113,6 +114,7 @@ namespace AlleLin.Tests
             Attendi("Prenotazione");
             Phone.Do("tap Menu");
             Phone.Do("tap LOGOUT");
+            Avvia();
             ChiediDaLogin("Username");
             Attendi("Ti abbiamo inviato un'email con il tuo username");
             Phone.Answer("1");
