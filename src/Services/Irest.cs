@@ -30,22 +30,22 @@ namespace AlleLin.Services
         /// </summary>
         [Post("/")]
         [Headers("Content-type: application/json", "Authorization: Bearer {Authorization}", "apiVersion: {apiVersion}", "OsPlatform: {OsPlatform}", "VersioneInCorso: {VersioneInCorso}", "authorization: {authorization}")]
-        Task<Response<T>> PostJson([Body(BodySerializationMethod.UrlEncoded)] J payload, [Header("Authorization")] string Authorization, [Header("apiVersion")] string apiVersion, [Header("OsPlatform")] string OsPlatform, [Header("VersioneInCorso")] string VersioneInCorso, [Header("authorization")] string authorization, [Header("codiceStruttura")] string codiceStruttura, [Header("sviluppo")] bool sviluppo);
+        Task<Response<T>> PostJson([Body(BodySerializationMethod.Serialized)] J payload, [Header("Authorization")] string Authorization, [Header("apiVersion")] string apiVersion, [Header("OsPlatform")] string OsPlatform, [Header("VersioneInCorso")] string VersioneInCorso, [Header("authorization")] string authorization, [Header("codiceStruttura")] string codiceStruttura, [Header("sviluppo")] bool sviluppo);
 
         /// <summary>
         /// Same as the previous overload, plus the search date as a dataRicerca header.
         /// </summary>
         [Post("/")]
         [Headers("Content-type: application/json", "Authorization: Bearer {Authorization}", "apiVersion: {apiVersion}", "OsPlatform: {OsPlatform}", "VersioneInCorso: {VersioneInCorso}", "authorization: {authorization}")]
-        Task<Response<T>> PostJson([Body(BodySerializationMethod.UrlEncoded)] J payload, [Header("Authorization")] string Authorization, [Header("apiVersion")] string apiVersion, [Header("OsPlatform")] string OsPlatform, [Header("VersioneInCorso")] string VersioneInCorso, [Header("authorization")] string authorization, [Header("codiceStruttura")] string codiceStruttura, [Header("sviluppo")] bool sviluppo, [Header("dataRicerca")] string dataRicerca);
+        Task<Response<T>> PostJson([Body(BodySerializationMethod.Serialized)] J payload, [Header("Authorization")] string Authorization, [Header("apiVersion")] string apiVersion, [Header("OsPlatform")] string OsPlatform, [Header("VersioneInCorso")] string VersioneInCorso, [Header("authorization")] string authorization, [Header("codiceStruttura")] string codiceStruttura, [Header("sviluppo")] bool sviluppo, [Header("dataRicerca")] string dataRicerca);
 
         /// <summary>
-        /// Overload that sends the dictionary in a data header. Rest chooses it when reg is set, or
+        /// Overload that sends the dictionary as query parameters. Rest chooses it when reg is set, or
         /// when data is non-null together with a dataRicerca.
         /// </summary>
         [Post("/")]
         [Headers("Content-type: application/json", "Authorization: Bearer {Authorization}", "apiVersion: {apiVersion}", "OsPlatform: {OsPlatform}", "VersioneInCorso: {VersioneInCorso}", "authorization: {authorization}")]
-        Task<Response<T>> PostJson([Body(BodySerializationMethod.UrlEncoded)] J payload, [Header("Authorization")] string Authorization, [Header("apiVersion")] string apiVersion, [Header("OsPlatform")] string OsPlatform, [Header("VersioneInCorso")] string VersioneInCorso, [Header("authorization")] string authorization, [Header("codiceStruttura")] string codiceStruttura, [Header("sviluppo")] bool sviluppo, [Header("data")] Dictionary<string, object> data);
+        Task<Response<T>> PostJson([Body(BodySerializationMethod.Serialized)] J payload, [Header("Authorization")] string Authorization, [Header("apiVersion")] string apiVersion, [Header("OsPlatform")] string OsPlatform, [Header("VersioneInCorso")] string VersioneInCorso, [Header("authorization")] string authorization, [Header("codiceStruttura")] string codiceStruttura, [Header("sviluppo")] bool sviluppo, [Query] Dictionary<string, object> data);
 
         /// <summary>
         /// Plain GET on the base url. codiceStruttura is always sent, even when it is empty.
@@ -63,11 +63,11 @@ namespace AlleLin.Services
         /// </summary>
         [Get("/")]
         [Headers("Content-type: multipart/form-data", "Authorization: Bearer {Authorization}", "apiVersion: {apiVersion}", "OsPlatform: {OsPlatform}", "VersioneInCorso: {VersioneInCorso}", "authorization: {authorization}")]
-        Task<Response<T>> GetjsonParameter([Header("Authorization")] string Authorization, [Header("apiVersion")] string apiVersion, [Header("OsPlatform")] string OsPlatform, [Header("VersioneInCorso")] string VersioneInCorso, [Header("authorization")] string authorization, [Header("sviluppo")] bool sviluppo, [Header("data")] Dictionary<string, object> data);
+        Task<Response<T>> GetjsonParameter([Header("Authorization")] string Authorization, [Header("apiVersion")] string apiVersion, [Header("OsPlatform")] string OsPlatform, [Header("VersioneInCorso")] string VersioneInCorso, [Header("authorization")] string authorization, [Header("sviluppo")] bool sviluppo, [Query] Dictionary<string, object> data);
 
         [Get("/")]
         [Headers("Content-type: multipart/form-data", "Authorization: Bearer {Authorization}", "apiVersion: {apiVersion}", "OsPlatform: {OsPlatform}", "VersioneInCorso: {VersioneInCorso}", "authorization: {authorization}")]
-        Task<Response<T>> GetjsonParameterStruttura([Header("Authorization")] string Authorization, [Header("apiVersion")] string apiVersion, [Header("OsPlatform")] string OsPlatform, [Header("VersioneInCorso")] string VersioneInCorso, [Header("authorization")] string authorization, [Header("codiceStruttura")] string codiceStruttura, [Header("sviluppo")] bool sviluppo, [Header("data")] Dictionary<string, object> data);
+        Task<Response<T>> GetjsonParameterStruttura([Header("Authorization")] string Authorization, [Header("apiVersion")] string apiVersion, [Header("OsPlatform")] string OsPlatform, [Header("VersioneInCorso")] string VersioneInCorso, [Header("authorization")] string authorization, [Header("codiceStruttura")] string codiceStruttura, [Header("sviluppo")] bool sviluppo, [Query] Dictionary<string, object> data);
     }
 
 }
