@@ -694,9 +694,9 @@ namespace AlleLin.ViewModels.Appuntamenti.WebHospital
                 // relies on one event having been added per visit, in the same order.
                 for (int c = 0; c < calendar.Events.Count; c++)
                 {
-                    // Only the visit date is passed as start and end, so the time of day does not
-                    // reach the iOS event.
-                    await DependencyService.Get<IEventIOS>().SaveAndView(Convert.ToDateTime(appuntamento.appuntamenti[c].dataAppuntamento, StaticVariable.cultureInfo), Convert.ToDateTime(appuntamento.appuntamenti[c].dataAppuntamento, StaticVariable.cultureInfo), calendar.Events[c].Summary, calendar.Events[c].Description, calendar.Events[c].Location).ConfigureAwait(true);
+                    // The start and end computed for the event are passed, so the time of day
+                    // reaches the iOS event.
+                    await DependencyService.Get<IEventIOS>().SaveAndView(calendar.Events[c].Start.Value, calendar.Events[c].End.Value, calendar.Events[c].Summary, calendar.Events[c].Description, calendar.Events[c].Location).ConfigureAwait(true);
 
                 }
 
