@@ -55,15 +55,15 @@ namespace AlleLin.ViewModels.Contacts
                 //Ricevimento dati contatti
                 _listaContatti = DatiContatti.ListaContatti;
 
-                // Every surname must be non-empty: an empty or null surname throws and stops the
-                // constructor. The loop writes into the same objects held by
+                // An empty or null surname gets a blank sorting character and sorts first.
+                // The loop writes into the same objects held by
                 // DatiContatti.ListaContatti.
                 for (int i = 0; i < _listaContatti.Count; i++)
                 {
                     // Sorting uses only this first character, compared ordinally. "Rossi" ('R',
                     // 82) comes before "bianchi" ('b', 98). OrderBy is stable, so contacts with
                     // the same initial keep their stored order.
-                    _listaContatti[i].letteraOrdinamentoContatti = _listaContatti[i].cognome[0];
+                    _listaContatti[i].letteraOrdinamentoContatti = string.IsNullOrEmpty(_listaContatti[i].cognome) ? ' ' : _listaContatti[i].cognome[0];
                 }
                 // In base alla lettera faccio l'ordinamento
                 // Scorro in base alle lettere
