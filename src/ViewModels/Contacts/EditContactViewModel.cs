@@ -91,10 +91,12 @@ namespace AlleLin.ViewModels.Contacts
                 }
                 else
                 {
-                    // This alert is awaited on the pool thread rather than marshalled with
-                    // BeginInvokeOnMainThread like the two above, and it runs while the
-                    // constructor is blocked in Wait.
-                    await DisplayAlertStatic.DisplayAllertMessage(ResponseListaNazioni.errore, true).ConfigureAwait(true);
+                    // This alert is marshalled with BeginInvokeOnMainThread like the two above,
+                    // since it runs while the constructor is blocked in Wait.
+                    Xamarin.Forms.Device.BeginInvokeOnMainThread(async () =>
+                    {
+                        await DisplayAlertStatic.DisplayAllertMessage(ResponseListaNazioni.errore, true).ConfigureAwait(true);
+                    });
                 }
             }).Wait();
 
@@ -588,6 +590,12 @@ namespace AlleLin.ViewModels.Contacts
             try
             {
                 IsVisibleEdit = true;
+                // The Cittadinanza getter calls ToUpper without a null check, so a null
+                // citizenship is turned into an empty string before the binding reads it.
+                if (string.IsNullOrEmpty(datiUtenteSelezionato.cittadinanza))
+                {
+                    datiUtenteSelezionato.cittadinanza = "";
+                }
                 // Each field is assigned to itself through its setter so the side effects run: the
                 // province loads the town list, the town fills CAP and codes, and the marital
                 // status fills codStatoCivile.
@@ -601,12 +609,6 @@ namespace AlleLin.ViewModels.Contacts
                 IndirizzoResidenza = datiUtenteSelezionato.indirizzoResidenza;
                 NumeroCellulare = datiUtenteSelezionato.numeroCellulare;
                 NumeroFisso = datiUtenteSelezionato.numeroFisso;
-                // The Cittadinanza getter calls ToUpper without a null check, so a null
-                // citizenship is turned into an empty string before the binding reads it.
-                if (string.IsNullOrEmpty(datiUtenteSelezionato.cittadinanza))
-                {
-                    datiUtenteSelezionato.cittadinanza = "";
-                }
                 Cittadinanza = datiUtenteSelezionato.cittadinanza;
 
             }
