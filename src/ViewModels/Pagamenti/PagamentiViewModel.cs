@@ -171,7 +171,8 @@ namespace AlleLin.ViewModels.Pagamenti
 
                 Device.BeginInvokeOnMainThread(async () =>
                 {
-
+                  try
+                  {
                     if (await DisplayAlertStatic.DisplayAllertMessageQuestion(Vocabolario.messaggioPrePagamento, true).ConfigureAwait(true))
                     {
                         Response<string> LinkUrl = await Connessioni.InizializzaPagamento(ContattoSelezionato, appScelto).ConfigureAwait(true);
@@ -203,6 +204,12 @@ namespace AlleLin.ViewModels.Pagamenti
                     {
                         IsBusy = false;
                     }
+                  }
+                  catch (Exception exc)
+                  {
+                    IsBusy = false;
+                    await DisplayAlertStatic.DisplayAllertCatch(exc.Message, "PagamentoMethod - Pagamenti", true).ConfigureAwait(true);
+                  }
                 });
             }
             else

@@ -84,6 +84,8 @@ namespace AlleLin.ViewModels.Pagamenti.PridaNex
             if(appuntamentoScelto is ResponseAppuntamentiPridaNex appScelto)
                 Device.BeginInvokeOnMainThread(async () =>
                 {
+                  try
+                  {
                     if (await DisplayAlertStatic.DisplayAllertMessageQuestion(Vocabolario.messaggioPrePagamento, true))
                     {
                         // This runs only after the user confirms. The shown code does not disable
@@ -106,6 +108,12 @@ namespace AlleLin.ViewModels.Pagamenti.PridaNex
                     }
                     else
                         IsBusy = false;
+                  }
+                  catch (Exception exc)
+                  {
+                    IsBusy = false;
+                    await DisplayAlertStatic.DisplayAllertCatch(exc.Message, "PagamentoMethod - Pagamenti", true);
+                  }
                 });
             else
                 IsBusy = false;
@@ -140,9 +148,9 @@ namespace AlleLin.ViewModels.Pagamenti.PridaNex
 
 
         /// <summary>
-        /// The awaits use ConfigureAwait(false), so IsBusy and the filling of the list may run off
-        /// the main thread. The page changes inside the list filling are marshalled for that
-        /// reason.
+        /// The awaits use ConfigureAwait(true), so IsBusy and the filling of the list resume on
+        /// the calling main thread. The page changes inside the list filling are also
+        /// marshalled.
         /// </summary>
         public async void RicezioneAppuntamenti(DatiUtenza Selezione)
         {
@@ -152,7 +160,7 @@ namespace AlleLin.ViewModels.Pagamenti.PridaNex
                 IsBusy = true;
                 pagamentiPage.rimuoviVisualizzaNoItem();
                 // false selects the bookings still to pay. The history screen passes true.
-                var responseAppuntamenti = await Connessioni.ListaPagamentiPridaNex(Selezione, false).ConfigureAwait(false);
+                var responseAppuntamenti = await Connessioni.ListaPagamentiPridaNex(Selezione, false).ConfigureAwait(true);
                 if (string.IsNullOrWhiteSpace(responseAppuntamenti.errore))
                 {
                     List<ResponseAppuntamentiPridaNex> listaAppuntamenti = responseAppuntamenti.data;
