@@ -226,6 +226,17 @@ namespace AlleLin.ViewModels.Prenotazione.FennoDex
                         await DisplayAlertStatic.DisplayAllertMessage(Vocabolario.PrestazioniNonDisponibiliParziale + " " + cosaNonErogabile, true).ConfigureAwait(true);
                     }
 
+                    if (impegnativa.prestazioni.Count == 0)
+                    {
+                        await Application.Current.MainPage.Navigation.PopAsync().ConfigureAwait(true);
+                        Response<string> annullaPrenotazione = await Connessioni.annullaPrenotazioneSospesa().ConfigureAwait(true);
+                        if (string.IsNullOrWhiteSpace(annullaPrenotazione.errore))
+                        {
+                            await DisplayAlertStatic.DisplayAllertMessage(annullaPrenotazione.data, false).ConfigureAwait(true);
+                        }
+                        return;
+                    }
+
                     //IL CONTROLLO IN OGNI CASO è FIN QUA MENTRE
                     //QUI DI SEGUITO è RIPETUTO AI CAMBIAMENTI
                     //DI REPARTO MA SE CI SONO BUG SI PUOI SCAMBIARE
