@@ -22,6 +22,15 @@ namespace AlleLin.Tests
         // free date (in the next month when this one has none left).
         static void ScegliMedicoEData()
         {
+            ApriCalendarioBianchi();
+            if (Phone.Screen.Contains("NESSUNA PRESTAZIONE DISPONIBILE PER IL MESE CORRENTE")) Phone.Do("tap >");
+            Vedi("Bianchi Luca | Studio 3");
+            Tocca(@"Bianchi Luca \| Studio 3", true);
+            Vedi("Prenota per:");
+        }
+
+        static void ApriCalendarioBianchi()
+        {
             Accedi();
             Vedi("Prenotazione");
             Phone.Do("tap Prenotazione");
@@ -32,10 +41,20 @@ namespace AlleLin.Tests
             Vedi("89.7A.3 Visita cardiologica");
             Tocca(".*89.7A.3 Visita cardiologica");
             Vedi("(Ordina)");
-            if (Phone.Screen.Contains("NESSUNA PRESTAZIONE DISPONIBILE PER IL MESE CORRENTE")) Phone.Do("tap >");
-            Vedi("Bianchi Luca | Studio 3");
-            Tocca(@"Bianchi Luca \| Studio 3", true);
-            Vedi("Prenota per:");
+        }
+
+        [Fact]
+        public void SortingAMonthWithNoSlotsKeepsItsNotice()
+        {
+            ApriCalendarioBianchi();
+            for (int mese = 0; mese < 12 && !Phone.Screen.Contains("NESSUNA PRESTAZIONE DISPONIBILE PER IL MESE CORRENTE"); mese++)
+            {
+                Phone.Do("tap >");
+                Phone.WaitIdle();
+            }
+            Phone.Do("tap Ordina");
+            Phone.Do("tap Importo crescente");
+            Vedi("NESSUNA PRESTAZIONE DISPONIBILE PER IL MESE CORRENTE");
         }
 
         [Fact]

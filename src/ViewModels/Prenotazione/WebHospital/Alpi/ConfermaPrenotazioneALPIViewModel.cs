@@ -272,6 +272,13 @@ namespace AlleLin.ViewModels.Prenotazione.WebHospital.Alpi
         {
             // 0 per data ora Crescente        1 per importo Crescente        2 per Medico Crescente
             // 3 per data ora Decrescente      4 per importo Decrescente      5 per Medico Decrescente
+            // A single row, such as the placeholder of a month with no slots, has no price or time
+            // to sort by and is already in order.
+            if (Proposte.Count < 2)
+            {
+                IsVisiblePanelFiltri = false;
+                return;
+            }
             switch (Convert.ToInt32(selezione))
             {
                 // Each case builds a new collection rather than sorting in place, so the Proposte
