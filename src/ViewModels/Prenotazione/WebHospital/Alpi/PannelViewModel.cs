@@ -387,6 +387,7 @@ namespace AlleLin.ViewModels.Prenotazione.WebHospital.Alpi
             // tracks whichever sheet moved last.
             if (currentPsotion == 0)
             {
+                currentBottomSheet.IsVisible = true;
                 var x = -1 * y;
                 var y1 = Math.Abs(x - yHalfPosition);
                 var y2 = Math.Abs(x - yFullPosition);
