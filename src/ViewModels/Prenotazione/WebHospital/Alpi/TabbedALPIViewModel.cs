@@ -132,10 +132,10 @@ namespace AlleLin.ViewModels.Prenotazione.WebHospital.Alpi
             SelezionaPrestazione = new Command(RicezioneListaMedici);
             SelezionaMedicoPrestazione = new Command(SelezionaMedicoPrestazioneMethod);
             SelezionaPrestazioneMedico = new Command(SelezionaMedicoPrestazioneMethod);
-            // Doctors load before services, and both run off the UI thread. Until
+            // Doctors load before services, and both run on the UI thread. Until
             // RiceviListaPrestazioni finishes, listaPrestazioniRicerca stays null, so selecting a
             // doctor or a service before then ends in the catch block.
-            Task.Run(async () =>
+            Device.BeginInvokeOnMainThread(async () =>
             {
                 await RiceviListaMedici().ConfigureAwait(true);
                 await RiceviListaPrestazioni().ConfigureAwait(true);
@@ -163,10 +163,8 @@ namespace AlleLin.ViewModels.Prenotazione.WebHospital.Alpi
                 if (prestazioneSelect != null)
                 {
                     ListPrestazioneMedico.Clear();
-                    // Matches by case-insensitive substring on both code and description, so any
-                    // service whose code and description contain those of the selected one is
-                    // listed.
-                    var listaFiltrataMedici = listaPrestazioniRicerca.Where(prestazione => prestazione.codPrestazione.ToLower().Contains(prestazioneSelect.codPrestazione.ToLower()) && prestazione.desPrestazione.ToLower().Contains(prestazioneSelect.desPrestazione.ToLower()));
+                    // Code and description must match the selected service's exactly, ignoring case.
+                    var listaFiltrataMedici = listaPrestazioniRicerca.Where(prestazione => string.Equals(prestazione.codPrestazione, prestazioneSelect.codPrestazione, StringComparison.OrdinalIgnoreCase) && string.Equals(prestazione.desPrestazione, prestazioneSelect.desPrestazione, StringComparison.OrdinalIgnoreCase));
                     TitoloPanelPrestazione = prestazioneSelect.desPrestazione;
 
 
@@ -202,9 +200,8 @@ namespace AlleLin.ViewModels.Prenotazione.WebHospital.Alpi
                 if (medico != null)
                 {
                     ListMedicoPrestazione.Clear();
-                    // Only the service side is lower-cased; the doctor's matricola is compared as
-                    // it stands.
-                    var listaFiltrataPrestazioni = listaPrestazioniRicerca.Where(prestazione => prestazione.matricola.ToLower().Contains(medico.matricola));
+                    // The matricola must match the doctor's exactly, ignoring case.
+                    var listaFiltrataPrestazioni = listaPrestazioniRicerca.Where(prestazione => string.Equals(prestazione.matricola, medico.matricola, StringComparison.OrdinalIgnoreCase));
                     foreach (var item in listaFiltrataPrestazioni)
                     {
                         ListMedicoPrestazione.Add(item);
@@ -259,10 +256,8 @@ namespace AlleLin.ViewModels.Prenotazione.WebHospital.Alpi
                 foreach (var prestazione in listaPrestazioniRicerca)
                 {
                     // Keeps only the first entry per code and description pair, so the service
-                    // list shows each service once even when several doctors offer it. Because it
-                    // uses Contains, an entry whose text merely contains a listed one is also
-                    // dropped.
-                    if (!ListaPrestazioni.Any(prestazione2 => prestazione2.desPrestazione.Contains(prestazione.desPrestazione) && prestazione2.codPrestazione.Contains(prestazione.codPrestazione)))
+                    // list shows each service once even when several doctors offer it.
+                    if (!ListaPrestazioni.Any(prestazione2 => prestazione2.desPrestazione == prestazione.desPrestazione && prestazione2.codPrestazione == prestazione.codPrestazione))
 
 
                     {
@@ -282,6 +277,8 @@ namespace AlleLin.ViewModels.Prenotazione.WebHospital.Alpi
 
         public async void CercaMedico(string search)
         {
+            if (listaMediciRicerca == null)
+                return;
             if (string.IsNullOrWhiteSpace(search))
             {
                 ListaMedici.Clear();
@@ -303,6 +300,8 @@ namespace AlleLin.ViewModels.Prenotazione.WebHospital.Alpi
         }
         public async void CercaPrestazioni(string search)
         {
+            if (_listaPrestazioniFiltrata == null)
+                return;
             if (string.IsNullOrWhiteSpace(search))
             {
                 ListaPrestazioni.Clear();
