@@ -39,7 +39,7 @@ namespace AlleLin.ViewModels.PrestazioniPrenotabili.PridaNex
 
                 if (String.IsNullOrWhiteSpace(response.errore))
                 {
-                    ListaStruttureErogatrici = response.data;
+                    await Device.InvokeOnMainThreadAsync(() => { ListaStruttureErogatrici = response.data; }).ConfigureAwait(true);
 
                 }
                 else
