@@ -88,16 +88,15 @@ namespace AlleLin.ViewModels.Prenotazione.Asl
         }
         public async void ProssimaDataMetod(object dataSelezionata)
         {
-            IsBusy = true;
-            // The picker value is read as year, month, day, in that order, and the string is built
-            // as day/month/year. This cast runs outside the try block, so a null or different
-            // argument throws an unhandled exception.
-            ObservableCollection<object> picker = (dataSelezionata as Syncfusion.SfPicker.XForms.SelectionChangedEventArgs).NewValue as ObservableCollection<object>;
-            Data = picker[2]?.ToString() + "/" + picker[1]?.ToString() + "/" + picker[0]?.ToString();
             try
             {
                 if (dataSelezionata != null)
                 {
+                    IsBusy = true;
+                    // The picker value is read as year, month, day, in that order, and the string is built
+                    // as day/month/year.
+                    ObservableCollection<object> picker = (dataSelezionata as Syncfusion.SfPicker.XForms.SelectionChangedEventArgs).NewValue as ObservableCollection<object>;
+                    Data = picker[2]?.ToString() + "/" + picker[1]?.ToString() + "/" + picker[0]?.ToString();
                     var response = await Connessioni.RicercaProssimaDisponibilitaStrutturaAsl(Data).ConfigureAwait(true);
                     if (string.IsNullOrWhiteSpace(response.errore))
                     {

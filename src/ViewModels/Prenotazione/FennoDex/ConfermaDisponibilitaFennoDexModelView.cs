@@ -252,18 +252,17 @@ namespace AlleLin.ViewModels.Prenotazione.FennoDex
         /// </summary>
         public async void ProssimaDataMetod(object dataSelezionata)
         {
-            IsBusy = true;
-            // NewValue is read as [year, month, day]; for example ["2024","5","17"] becomes
-            // "17/5/2024". The cast throws before the try if the argument is not SfPicker
-            // SelectionChangedEventArgs, and the null check below comes after this dereference.
-            ObservableCollection<object> data = (dataSelezionata as Syncfusion.SfPicker.XForms.SelectionChangedEventArgs).NewValue as ObservableCollection<object>;
-            // Data is a dd/MM/yyyy-style string with no zero padding, built from the picker
-            // columns in reverse order.
-            Data = data[2]?.ToString() + "/" + data[1]?.ToString() + "/" + data[0]?.ToString();
             try
             {
                 if (dataSelezionata != null)
                 {
+                    IsBusy = true;
+                    // NewValue is read as [year, month, day]; for example ["2024","5","17"] becomes
+                    // "17/5/2024".
+                    ObservableCollection<object> data = (dataSelezionata as Syncfusion.SfPicker.XForms.SelectionChangedEventArgs).NewValue as ObservableCollection<object>;
+                    // Data is a dd/MM/yyyy-style string with no zero padding, built from the picker
+                    // columns in reverse order.
+                    Data = data[2]?.ToString() + "/" + data[1]?.ToString() + "/" + data[0]?.ToString();
                     Response<List<ResponsePrimaDisponibilitaFennoDex>> nuovaDispPrenotazione = await Connessioni.ProssimaDisponibilitaFennoDex(EsamiDisponibili, Data).ConfigureAwait(true);
 
                     if (string.IsNullOrWhiteSpace(nuovaDispPrenotazione.errore))

@@ -264,18 +264,15 @@ namespace AlleLin.ViewModels.Prenotazione.PridaNex
 
 		public async void ProssimaDataMetod(object dataSelezionata)
 		{
-			IsBusy = true;
-			// The picker's new value is read as year, month, day, so Data becomes day/month/year,
-			// e.g. 2024, 3, 15 gives 15/3/2024.
-			var data = (dataSelezionata as Syncfusion.SfPicker.XForms.SelectionChangedEventArgs).NewValue as ObservableCollection<object>;
-			Data = data[2]?.ToString() + "/" + data[1]?.ToString() + "/" + data[0]?.ToString();
-			
 			try
 			{
-				// This check comes after the cast and the indexing above, which already run on the
-				// parameter before it is tested.
 				if (dataSelezionata != null)
 				{					
+					IsBusy = true;
+					// The picker's new value is read as year, month, day, so Data becomes day/month/year,
+					// e.g. 2024, 3, 15 gives 15/3/2024.
+					var data = (dataSelezionata as Syncfusion.SfPicker.XForms.SelectionChangedEventArgs).NewValue as ObservableCollection<object>;
+					Data = data[2]?.ToString() + "/" + data[1]?.ToString() + "/" + data[0]?.ToString();
 					var response = await Services.Connessioni.ProssimaDisponibilitaPridaNex(Data).ConfigureAwait(true);
 					if (string.IsNullOrWhiteSpace(response.errore))
 					{

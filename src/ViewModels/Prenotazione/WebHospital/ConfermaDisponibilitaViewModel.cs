@@ -276,20 +276,17 @@ namespace AlleLin.ViewModels.Prenotazione.WebHospital
         /// <param name="dataSelezionata">data selezionata</param>
         public async void ProssimaDataMetod(object dataSelezionata)
         {
-            IsBusy = true;
-            // Expects SfPicker selection event args whose NewValue holds the date parts as year,
-            // month and day in positions 0, 1 and 2. Any other argument makes the cast yield null
-            // and throws before the try block, so IsBusy would stay true.
-            var convert = (dataSelezionata as Syncfusion.SfPicker.XForms.SelectionChangedEventArgs).NewValue as ObservableCollection<object>;
-            // Rebuilds the date as day/month/year, e.g. parts [2024, 03, 15] give "15/03/2024",
-            // which is the format sent to the server.
-            Data = convert[2]?.ToString() + "/" + convert[1]?.ToString() + "/" + convert[0]?.ToString();
             try
             {
-                // Checked only after the argument was already dereferenced above, so a null
-                // argument throws earlier.
                 if (dataSelezionata != null)
                 {
+                    IsBusy = true;
+                    // Expects SfPicker selection event args whose NewValue holds the date parts as year,
+                    // month and day in positions 0, 1 and 2.
+                    var convert = (dataSelezionata as Syncfusion.SfPicker.XForms.SelectionChangedEventArgs).NewValue as ObservableCollection<object>;
+                    // Rebuilds the date as day/month/year, e.g. parts [2024, 03, 15] give "15/03/2024",
+                    // which is the format sent to the server.
+                    Data = convert[2]?.ToString() + "/" + convert[1]?.ToString() + "/" + convert[0]?.ToString();
                     var response = await Connessioni.ProssimaDisponibilita(Data).ConfigureAwait(true);
                     if (string.IsNullOrWhiteSpace(response.errore))
                     {

@@ -145,16 +145,15 @@ namespace AlleLin.ViewModels.Spostamento.WebHospital
 
         public async void ProssimaDataMetod(object dataSelezionata)
         {
-            IsBusy = true;
-            // The picker's three selected values are joined in reverse order with slashes, so
-            // items {a, b, c} give "c/b/a".
-            ObservableCollection<object> result = (dataSelezionata as Syncfusion.SfPicker.XForms.SelectionChangedEventArgs).NewValue as ObservableCollection<object>;
-            Data = result[2]?.ToString() + "/" + result[1]?.ToString() + "/" + result[0]?.ToString();
-
             try
             {
                 if (dataSelezionata != null)
                 {
+                    IsBusy = true;
+                    // The picker's three selected values are joined in reverse order with slashes, so
+                    // items {a, b, c} give "c/b/a".
+                    ObservableCollection<object> result = (dataSelezionata as Syncfusion.SfPicker.XForms.SelectionChangedEventArgs).NewValue as ObservableCollection<object>;
+                    Data = result[2]?.ToString() + "/" + result[1]?.ToString() + "/" + result[0]?.ToString();
                     Response<ResponsePrimaDisponibilita> responseProssimaDisponibilita = await Connessioni.ProssimaDisponibilitaSpostamento(EsamiDisponibili[0], Data);
 
                     if (string.IsNullOrWhiteSpace(responseProssimaDisponibilita.errore))
