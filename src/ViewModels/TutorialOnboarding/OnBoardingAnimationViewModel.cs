@@ -30,7 +30,7 @@ namespace AlleLin.ViewModels.TutorialOnboarding
         #region constructor
 
         /// <summary>
-        /// Callers must pass a collection whose items all have RotatorItem set, because the loop
+        /// A collection passed in must have RotatorItem set on all its items, because the loop
         /// below enumerates Boardings and dereferences each RotatorItem.
         /// </summary>
         public OnBoardingAnimationViewModel(ObservableCollection<Boarding> response = null)
@@ -39,7 +39,7 @@ namespace AlleLin.ViewModels.TutorialOnboarding
             NextCommand = new Command(Next);
             Boardings = response;
 
-            foreach (Boarding item in Boardings)
+            foreach (Boarding item in Boardings ?? Enumerable.Empty<Boarding>())
             {
                 // Each slide's view binds to its own Boarding, so that slide's bindings read that
                 // item's data.
