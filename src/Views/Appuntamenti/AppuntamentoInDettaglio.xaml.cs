@@ -75,9 +75,10 @@ namespace AlleLin.Views.Appuntamenti
             catch (Exception ex)
             {
                 await DisplayAlertStatic.DisplayAllertCatch(ex.Message, "TutorialAppuntamenti", true).ConfigureAwait(true);
-                // After the alert the whole load is started again with no limit, so a failure that
-                // keeps repeating keeps showing alerts.
-                tutorialAppuntamentiClicked(null, null);
+                // After the alert the whole load is started again once; the repeated call passes a
+                // null sender, so it does not start the load again itself.
+                if (sender != null)
+                    tutorialAppuntamentiClicked(null, null);
             }
         }
 
