@@ -24,8 +24,11 @@ namespace AlleLin.Views.Forms
             // ConfigureAwait(true) keeps the continuation on the UI thread so the browser launch
             // starts from it.
             var urlTermini = await SecureStorage.GetAsync("TerminiServizio").ConfigureAwait(true);
-            // A missing "TerminiServizio" entry yields null, and new Uri then throws inside this
-            // async void handler.
+            // A missing "TerminiServizio" entry yields null, in which case no browser is opened.
+            if (urlTermini == null)
+            {
+                return;
+            }
             await Browser.OpenAsync(new Uri(urlTermini), BrowserLaunchMode.SystemPreferred).ConfigureAwait(false);
         }
 
