@@ -14,20 +14,18 @@ namespace AlleLin.Views.Prenotazione.FennoDex
 		}
 
         /// <summary>
-        /// Fires the cancel prompt without waiting for it and still lets the base handle the back
-        /// press, so the page may navigate away while the question is shown.
+        /// Fires the cancel prompt without waiting for it and consumes the back press, so the page
+        /// stays while the question is shown and goes back once the booking is cancelled.
         /// </summary>
         protected override bool OnBackButtonPressed()
         {
             AnnullaPrenSospesa();
-            return base.OnBackButtonPressed();
+            return true;
         }
 
         private async void AnnullaPrenSospesa() // annulla una prenotazione sospesa
         {
-            // ConfigureAwait(false) may resume off the UI thread, yet isBusyStack is set right
-            // after.
-            bool answer = await DisplayAlert("Attenzione", "Sei sicuro di voler annullare la prenotazione?", "SI", "NO").ConfigureAwait(false);
+            bool answer = await DisplayAlert("Attenzione", "Sei sicuro di voler annullare la prenotazione?", "SI", "NO").ConfigureAwait(true);
             if (answer)
             {
                 isBusyStack.IsVisible = true;
@@ -44,6 +42,8 @@ namespace AlleLin.Views.Prenotazione.FennoDex
                     await DisplayAlert("Attenzione",risposta.errore, "OK").ConfigureAwait(true);
                     isBusyStack.IsVisible = false;
                 }
+
+                await Navigation.PopAsync().ConfigureAwait(true);
             }
 
         }
