@@ -16,12 +16,12 @@ namespace AlleLin.Views.Prenotazione.WebHospital
         protected override bool OnBackButtonPressed()
         {
             AnnullaPrenSospesa();
-            return base.OnBackButtonPressed();
+            return true;
         }
 
         async void AnnullaPrenSospesa()
         {
-            if (await DisplayAlert("Attenzione", "Sei sicuro di voler annullare la prenotazione?", "SI", "NO").ConfigureAwait(false))
+            if (await DisplayAlert("Attenzione", "Sei sicuro di voler annullare la prenotazione?", "SI", "NO").ConfigureAwait(true))
             {
                 isBusyStack.IsVisible = true;
 
@@ -37,6 +37,8 @@ namespace AlleLin.Views.Prenotazione.WebHospital
                     await DisplayAlert("Attenzione", response.errore, "OK").ConfigureAwait(true);
                     isBusyStack.IsVisible = false;
                 }
+
+                await Navigation.PopAsync().ConfigureAwait(true);
             }
         }
 
