@@ -8,13 +8,13 @@ namespace AlleLin.Views.Appuntamenti
 {
     public partial class AppuntamentoInDettaglio : SfBackdropPage
     {
-        private sealed class dm
+        private sealed class AppuntamentoCellTemplate
         {
             internal object[] parentValues;
 
             internal AppuntamentoInDettaglio root;
 
-            public dm()
+            public AppuntamentoCellTemplate()
             {
             }
 
@@ -56,13 +56,13 @@ namespace AlleLin.Views.Appuntamenti
             }
         }
 
-        private sealed partial class dn
+        private sealed partial class ImpegnativaCardTemplate
         {
             internal object[] parentValues;
 
             internal AppuntamentoInDettaglio root;
 
-            public dn()
+            public ImpegnativaCardTemplate()
             {
             }
         }

@@ -10,7 +10,7 @@ namespace AlleLin.Views.Appuntamenti
 {
     public partial class AppuntamentoInDettaglio : SfBackdropPage
     {
-        private sealed partial class dn
+        private sealed partial class ImpegnativaCardTemplate
         {
             /// <summary>
             /// Builds one referral card: title, the list of its visits, a thin separator, then a
@@ -53,7 +53,7 @@ namespace AlleLin.Views.Appuntamenti
                 listaAppointments.AutoFitMode = AutoFitMode.DynamicHeight;
 
                 var itemTemplate = new DataTemplate();
-                var itemLoader = new dm();
+                var itemLoader = new AppuntamentoCellTemplate();
                 // The item template's loader sees this method's parents shifted by four, with the
                 // nearest ancestors first: the item template, the list, the content grid, then the
                 // card. Inner lookups depend on that order, so adding an entry here moves every

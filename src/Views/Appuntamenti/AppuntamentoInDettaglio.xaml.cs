@@ -32,8 +32,8 @@ namespace AlleLin.Views.Appuntamenti
         public AppuntamentoInDettaglio()
         {
             InitializeComponent();
-            // Each booked prescription is shown as a referral card (dn) with its visits and actions.
-            ListaImpegnative.ItemTemplate = new DataTemplate(new dn { root = this, parentValues = new object[] { this } }.LoadDataTemplate);
+            // Each booked prescription is shown as a referral card (ImpegnativaCardTemplate) with its visits and actions.
+            ListaImpegnative.ItemTemplate = new DataTemplate(new ImpegnativaCardTemplate { root = this, parentValues = new object[] { this } }.LoadDataTemplate);
         }
 
         public void VisualizzaNoItem()

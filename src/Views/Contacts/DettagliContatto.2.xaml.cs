@@ -203,9 +203,9 @@ namespace AlleLin.Views.Contacts
 
 		private object CaricaIntestazionePopup() => CreaHeaderTemplateAttenzione().CreateContent();
 
-		private object CaricaContenutoPopup() => new ct { root = this }.LoadDataTemplate();
+		private object CaricaContenutoPopup() => new PasswordPopupContentTemplate { root = this }.LoadDataTemplate();
 
-		private sealed partial class ct
+		private sealed partial class PasswordPopupContentTemplate
 		{
 			internal DettagliContatto root;
 		}

@@ -15,7 +15,7 @@ namespace AlleLin.Views.Contacts
 {
     public partial class DettagliContatto : ContentPage
     {
-        private sealed partial class ct
+        private sealed partial class PasswordPopupContentTemplate
         {
             internal object LoadDataTemplate()
             {
