@@ -35,13 +35,13 @@ namespace AlleLin.Services
                     return risposta;
                 }
 
-                string datiAutenticazione = await SecureStorage.GetAsync("annullaImpegnativa").ConfigureAwait(true);
-                string urlClinica = await SecureStorage.GetAsync("strutturaPreferita").ConfigureAwait(true);
+                string urlServizio = await SecureStorage.GetAsync("annullaImpegnativa").ConfigureAwait(true);
+                string strutturaPreferita = await SecureStorage.GetAsync("strutturaPreferita").ConfigureAwait(true);
                 // Both stored values must be non-blank. A blank service value is reported before a
                 // blank preferred facility is checked.
-                if (!string.IsNullOrWhiteSpace(datiAutenticazione))
+                if (!string.IsNullOrWhiteSpace(urlServizio))
                 {
-                    if (!string.IsNullOrWhiteSpace(urlClinica))
+                    if (!string.IsNullOrWhiteSpace(strutturaPreferita))
                     {
                         // Built as an ExpandoObject, so it is serialized with exactly the fields
                         // assistito, idTransazione and appuntamenti.
@@ -53,7 +53,7 @@ namespace AlleLin.Services
                         Rest<object, string> connessioneWeb = new Rest<object, string>();
                         // Status and error come from the Rest call here, not from the defaults
                         // above.
-                        return await connessioneWeb.ConnessionePost(oggettoAnnulla, datiAutenticazione, urlClinica).ConfigureAwait(true);
+                        return await connessioneWeb.ConnessionePost(oggettoAnnulla, urlServizio, strutturaPreferita).ConfigureAwait(true);
                     }
                     else
                     {
@@ -94,11 +94,11 @@ namespace AlleLin.Services
                     return risposta;
                 }
 
-                string datiAutenticazione = await SecureStorage.GetAsync("Verifica_ASL");
-                string urlClinica = await SecureStorage.GetAsync("strutturaPreferita");
-                if (!string.IsNullOrWhiteSpace(datiAutenticazione))
+                string urlServizio = await SecureStorage.GetAsync("Verifica_ASL");
+                string strutturaPreferita = await SecureStorage.GetAsync("strutturaPreferita");
+                if (!string.IsNullOrWhiteSpace(urlServizio))
                 {
-                    if (!string.IsNullOrWhiteSpace(urlClinica))
+                    if (!string.IsNullOrWhiteSpace(strutturaPreferita))
                     {
                         dynamic oggettoVerifica = new System.Dynamic.ExpandoObject();
                         oggettoVerifica.assistito = assistito;
@@ -107,7 +107,7 @@ namespace AlleLin.Services
                         oggettoVerifica.appuntamenti = appuntamento.appuntamenti;
 
                         Rest<object, Response<bool>> connessioneWeb = new Rest<object, Response<bool>>();
-                        HttpResponseMessage response = await connessioneWeb.ConnessionePost(oggettoVerifica, datiAutenticazione, urlClinica).ConfigureAwait(true);
+                        HttpResponseMessage response = await connessioneWeb.ConnessionePost(oggettoVerifica, urlServizio, strutturaPreferita).ConfigureAwait(true);
 
                         // The reply body is read as a Response<bool>, so its status and error come
                         // from the server.

@@ -30,9 +30,9 @@ namespace AlleLin.Services
 
                 // The value stored under this key is the server address for the request, so
                 // without it no call can be made.
-                var emailMemorizzata = await SecureStorage.GetAsync("verificaPinPassword").ConfigureAwait(true);
+                var urlVerificaPin = await SecureStorage.GetAsync("verificaPinPassword").ConfigureAwait(true);
 
-                if (string.IsNullOrWhiteSpace(emailMemorizzata))
+                if (string.IsNullOrWhiteSpace(urlVerificaPin))
                 {
                     risposta.errore = Vocabolario.ErroreLetturaUrl;
                     return risposta;
@@ -47,7 +47,7 @@ namespace AlleLin.Services
 
                 var rest = new Rest<object, string>();
 
-                var risultato = await rest.ConnessionePost(jsonMaschera, emailMemorizzata).ConfigureAwait(true);
+                var risultato = await rest.ConnessionePost(jsonMaschera, urlVerificaPin).ConfigureAwait(true);
                 
                 return risultato;
             }
@@ -68,9 +68,9 @@ namespace AlleLin.Services
 
             try
             {
-                var emailMemorizzata = await SecureStorage.GetAsync("verificaPinPassword").ConfigureAwait(false);
+                var urlVerificaPin = await SecureStorage.GetAsync("verificaPinPassword").ConfigureAwait(false);
 
-                if (string.IsNullOrWhiteSpace(emailMemorizzata))
+                if (string.IsNullOrWhiteSpace(urlVerificaPin))
                     return new Response<string> { errore = Vocabolario.ErroreLetturaUrl };
 
                 dynamic jsonMaschera = new ExpandoObject();
@@ -80,7 +80,7 @@ namespace AlleLin.Services
 
                 var rest = new Rest<object,string>();
 
-                var risultato = await rest.ConnessionePost(jsonMaschera,emailMemorizzata).ConfigureAwait(true);
+                var risultato = await rest.ConnessionePost(jsonMaschera,urlVerificaPin).ConfigureAwait(true);
 
                 return risultato;
             }

@@ -41,14 +41,14 @@ namespace AlleLin.Services
 
                 // The value under "EliminaContatto" is passed as the second argument of
                 // ConnessionePost, while "strutturaPreferita" is passed as the third.
-                string idStruttura = await SecureStorage.GetAsync("EliminaContatto");
-                string url = await SecureStorage.GetAsync("strutturaPreferita");
+                string urlEliminaContatto = await SecureStorage.GetAsync("EliminaContatto");
+                string strutturaPreferita = await SecureStorage.GetAsync("strutturaPreferita");
 
                 // An empty second value is reported with ErroreLetturaUrl and an empty third value
                 // with ErroreLetturaStrutturaPreferita.
-                if (!string.IsNullOrWhiteSpace(idStruttura))
+                if (!string.IsNullOrWhiteSpace(urlEliminaContatto))
                 {
-                    if (!string.IsNullOrWhiteSpace(url))
+                    if (!string.IsNullOrWhiteSpace(strutturaPreferita))
                     {
                         dynamic objJ = new ExpandoObject();
 
@@ -60,7 +60,7 @@ namespace AlleLin.Services
 
                         // On success the Response built by ConnessionePost is returned and the
                         // local ret is dropped.
-                        return await rest.ConnessionePost(objJ, idStruttura, url).ConfigureAwait(true);
+                        return await rest.ConnessionePost(objJ, urlEliminaContatto, strutturaPreferita).ConfigureAwait(true);
                     }
                     else
                     {
@@ -114,12 +114,12 @@ namespace AlleLin.Services
 
                 // The storage reads and the meaning of each empty-value error follow the same
                 // pattern as EliminaContatto.
-                string codApp = await SecureStorage.GetAsync("EliminaAppuntamento");
-                string url = await SecureStorage.GetAsync("strutturaPreferita");
+                string urlEliminaAppuntamento = await SecureStorage.GetAsync("EliminaAppuntamento");
+                string strutturaPreferita = await SecureStorage.GetAsync("strutturaPreferita");
 
-                if (!string.IsNullOrWhiteSpace(codApp))
+                if (!string.IsNullOrWhiteSpace(urlEliminaAppuntamento))
                 {
-                    if (!string.IsNullOrWhiteSpace(url))
+                    if (!string.IsNullOrWhiteSpace(strutturaPreferita))
                     {
                         dynamic objJ = new ExpandoObject();
 
@@ -130,7 +130,7 @@ namespace AlleLin.Services
 
                         Rest<dynamic, string> rest = new Rest<dynamic, string>();
 
-                        return await rest.ConnessionePost(objJ, codApp, url).ConfigureAwait(true);
+                        return await rest.ConnessionePost(objJ, urlEliminaAppuntamento, strutturaPreferita).ConfigureAwait(true);
                     }
                     else
                     {
