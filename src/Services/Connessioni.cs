@@ -46,7 +46,6 @@ namespace AlleLin.Services
                     {
                         // Salvataggio token acceso per WsO2
                         await SecureStorage.SetAsync("access_token_WsO2", "Bearer " + response.data.access_token).ConfigureAwait(true);
-                        string accessToken = await SecureStorage.GetAsync("access_token_WsO2").ConfigureAwait(true);
                         await prelevaRotteLogin().ConfigureAwait(true);
                     }
                     else if (AppResources.WsO2Boolean == "false")
@@ -68,7 +67,7 @@ namespace AlleLin.Services
                 // work without the gateway.
                 if (AppResources.WsO2Boolean == "false")
                 {
-                    var rotte_login = await prelevaRotteLogin().ConfigureAwait(true);
+                    await prelevaRotteLogin().ConfigureAwait(true);
                 }
 
                 await DisplayAlertStatic.DisplayAllertCatch(e.Message, "errorResponseWsO2").ConfigureAwait(true);

@@ -75,8 +75,8 @@ namespace AlleLin.Models.StaticClass
                         // Start and end both come from the same dd/MM/yyyy date, so each entry
                         // covers that day.
                         await DependencyService.Get<IEventIOS>().
-                            SaveAndView(Convert.ToDateTime(DateTime.ParseExact(prova.appuntamenti[i].dataAppuntamento , "dd/MM/yyyy", StaticVariable.cultureInfo)),
-                            Convert.ToDateTime(DateTime.ParseExact(appuntamento.appuntamenti[i].dataAppuntamento , "dd/MM/yyyy", StaticVariable.cultureInfo)),
+                            SaveAndView(DateTime.ParseExact(prova.appuntamenti[i].dataAppuntamento , "dd/MM/yyyy", StaticVariable.cultureInfo),
+                            DateTime.ParseExact(appuntamento.appuntamenti[i].dataAppuntamento , "dd/MM/yyyy", StaticVariable.cultureInfo),
                             calendar.Events[i].Summary, calendar.Events[i].Description,
                             calendar.Events[i].Location).ConfigureAwait(true);
                     }

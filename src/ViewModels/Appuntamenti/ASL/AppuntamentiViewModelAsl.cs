@@ -475,10 +475,10 @@ namespace AlleLin.ViewModels.Appuntamenti.ASL
                         // ParseExact with "dd/MM/yyyy" accepts only a date with no time part, so
                         // on iOS each event spans that day. A value in any other format throws and
                         // is caught below, and only that event is skipped.
-                        await (DependencyService.Get<Models.Calendario.IEventIOS>().SaveAndView(Convert.ToDateTime(DateTime.ParseExact(appuntamento.appuntamenti[i].dataAppuntamento,
-                                                                                        "dd/MM/yyyy", Models.StaticClass.StaticVariable.cultureInfo)),
-                                                                                        Convert.ToDateTime(DateTime.ParseExact(appuntamento.appuntamenti[i].dataAppuntamento,
-                                                                                        "dd/MM/yyyy", Models.StaticClass.StaticVariable.cultureInfo)),
+                        await (DependencyService.Get<Models.Calendario.IEventIOS>().SaveAndView(DateTime.ParseExact(appuntamento.appuntamenti[i].dataAppuntamento,
+                                                                                        "dd/MM/yyyy", Models.StaticClass.StaticVariable.cultureInfo),
+                                                                                        DateTime.ParseExact(appuntamento.appuntamenti[i].dataAppuntamento,
+                                                                                        "dd/MM/yyyy", Models.StaticClass.StaticVariable.cultureInfo),
                                                                                         calendar.Events[i].Summary,
                                                                                         calendar.Events[i].Description,
                                                                                         calendar.Events[i].Location)).ConfigureAwait(true);

@@ -475,8 +475,8 @@ namespace AlleLin.ViewModels.Appuntamenti.FennoDex
                 {
                     try
                     {
-                        await DependencyService.Get<Models.Calendario.IEventIOS>().SaveAndView(Convert.ToDateTime(DateTime.ParseExact(appuntamento.appuntamenti[i].dataAppuntamento, "dd/MM/yyyy", StaticVariable.cultureInfo)),
-                        Convert.ToDateTime(DateTime.ParseExact(appuntamento.appuntamenti[i].dataAppuntamento, "dd/MM/yyyy", StaticVariable.cultureInfo)), calendar.Events[i].Summary, calendar.Events[i].Description, calendar.Events[i].Location).ConfigureAwait(true);
+                        await DependencyService.Get<Models.Calendario.IEventIOS>().SaveAndView(DateTime.ParseExact(appuntamento.appuntamenti[i].dataAppuntamento, "dd/MM/yyyy", StaticVariable.cultureInfo),
+                        DateTime.ParseExact(appuntamento.appuntamenti[i].dataAppuntamento, "dd/MM/yyyy", StaticVariable.cultureInfo), calendar.Events[i].Summary, calendar.Events[i].Description, calendar.Events[i].Location).ConfigureAwait(true);
                     }
                     catch (Exception)
                     {

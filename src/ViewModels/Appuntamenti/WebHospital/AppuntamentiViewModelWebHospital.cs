@@ -663,8 +663,8 @@ namespace AlleLin.ViewModels.Appuntamenti.WebHospital
                             Location = appuntamento.appuntamenti[c].reparto.ubicazioneReparto + ", " + StruttureResources.strutturaPreferita.nomeStruttura,
                             Created = new Ical.Net.DataTypes.CalDateTime(DateTime.UtcNow),
                             Description = appuntamento.appuntamenti[c].desPrestazione + " " + appuntamento.appuntamenti[c].reparto.desReparto,
-                            Start = new Ical.Net.DataTypes.CalDateTime(Convert.ToDateTime(DateTime.ParseExact(appuntamento.appuntamenti[c].dataAppuntamento + " " + appuntamento.appuntamenti[c].oraAppuntamento, "dd/MM/yyyy HH:mm", StaticVariable.cultureInfo))),
-                            End = new Ical.Net.DataTypes.CalDateTime(Convert.ToDateTime(DateTime.ParseExact(appuntamento.appuntamenti[c].dataAppuntamento + " " + appuntamento.appuntamenti[c].oraAppuntamento, "dd/MM/yyyy HH:mm", StaticVariable.cultureInfo))).AddHours(1),
+                            Start = new Ical.Net.DataTypes.CalDateTime(DateTime.ParseExact(appuntamento.appuntamenti[c].dataAppuntamento + " " + appuntamento.appuntamenti[c].oraAppuntamento, "dd/MM/yyyy HH:mm", StaticVariable.cultureInfo)),
+                            End = new Ical.Net.DataTypes.CalDateTime(DateTime.ParseExact(appuntamento.appuntamenti[c].dataAppuntamento + " " + appuntamento.appuntamenti[c].oraAppuntamento, "dd/MM/yyyy HH:mm", StaticVariable.cultureInfo)).AddHours(1),
                             Uid = Guid.NewGuid().ToString()
                         });
                     }
