@@ -13,8 +13,8 @@ namespace AlleLin.ViewModels.Prenotazione.WebHospital.Alpi
         private double yHalfPosition;
         private double yFullPosition;
         private double yZeroPosition;
-        private int currentPsotion;
-        private double currentPostionY;
+        private int currentPosition;
+        private double currentPositionY;
         private bool up;
         private bool down;
         private bool isTurnY;
@@ -47,10 +47,10 @@ namespace AlleLin.ViewModels.Prenotazione.WebHospital.Alpi
             }
 
             yZeroPosition = 0;
-            currentPsotion = 1;
-            // currentPostionY is the settled height that a drag's TotalY is measured from; it
+            currentPosition = 1;
+            // currentPositionY is the settled height that a drag's TotalY is measured from; it
             // changes only when a gesture completes or a panel is moved programmatically.
-            currentPostionY = yHalfPosition;
+            currentPositionY = yHalfPosition;
 
             if (bottomsheetListView != null)
             {
@@ -80,8 +80,8 @@ namespace AlleLin.ViewModels.Prenotazione.WebHospital.Alpi
             }
 
             yZeroPosition = 0;
-            currentPsotion = 1;
-            currentPostionY = yHalfPosition;
+            currentPosition = 1;
+            currentPositionY = yHalfPosition;
 
             if (bottomsheetListView != null)
             {
@@ -142,27 +142,27 @@ namespace AlleLin.ViewModels.Prenotazione.WebHospital.Alpi
                         // ms fire-and-forget steps follow the finger more closely.
                         if (Device.RuntimePlatform == "Android")
                         {
-                            // Dragging up makes TotalY negative, so currentPostionY - TotalY is
+                            // Dragging up makes TotalY negative, so currentPositionY - TotalY is
                             // the requested height. It is clamped to yFullPosition so the sheet
                             // never rises past full height.
-                            if (yFullPosition < currentPostionY + (-1 * e.TotalY))
+                            if (yFullPosition < currentPositionY + (-1 * e.TotalY))
                             {
                                 await currentBottomSheet.TranslateTo(currentBottomSheet.X, -yFullPosition, 250).ConfigureAwait(true);
                             }
                             else
                             {
-                                await currentBottomSheet.TranslateTo(currentBottomSheet.X, (-1 * (currentPostionY + (-1 * e.TotalY))), 250).ConfigureAwait(true);
+                                await currentBottomSheet.TranslateTo(currentBottomSheet.X, (-1 * (currentPositionY + (-1 * e.TotalY))), 250).ConfigureAwait(true);
                             }
                         }
                         else
                         {
-                            if (yFullPosition < currentPostionY + (-1 * e.TotalY))
+                            if (yFullPosition < currentPositionY + (-1 * e.TotalY))
                             {
                                 await currentBottomSheet.TranslateTo(currentBottomSheet.X, -yFullPosition, 20).ConfigureAwait(true);
                             }
                             else
                             {
-                                _ = currentBottomSheet.TranslateTo(currentBottomSheet.X, (-1 * (currentPostionY + (-1 * e.TotalY))), 20);
+                                _ = currentBottomSheet.TranslateTo(currentBottomSheet.X, (-1 * (currentPositionY + (-1 * e.TotalY))), 20);
                             }
                         }
                     }
@@ -172,24 +172,24 @@ namespace AlleLin.ViewModels.Prenotazione.WebHospital.Alpi
                         {
                             // Dragging down makes TotalY positive; the requested height is clamped
                             // at zero so the sheet never goes below its resting point.
-                            if (yZeroPosition > currentPostionY - e.TotalY)
+                            if (yZeroPosition > currentPositionY - e.TotalY)
                             {
                                 await currentBottomSheet.TranslateTo(currentBottomSheet.X, -yZeroPosition, 250);
                             }
                             else
                             {
-                                _ = currentBottomSheet.TranslateTo(currentBottomSheet.X, -(currentPostionY - e.TotalY), 250);
+                                _ = currentBottomSheet.TranslateTo(currentBottomSheet.X, -(currentPositionY - e.TotalY), 250);
                             }
                         }
                         else
                         {
-                            if (yZeroPosition > currentPostionY - e.TotalY)
+                            if (yZeroPosition > currentPositionY - e.TotalY)
                             {
                                 _ = currentBottomSheet.TranslateTo(currentBottomSheet.X, -yZeroPosition, 20);
                             }
                             else
                             {
-                                _ = currentBottomSheet.TranslateTo(currentBottomSheet.X, -(currentPostionY - e.TotalY), 20);
+                                _ = currentBottomSheet.TranslateTo(currentBottomSheet.X, -(currentPositionY - e.TotalY), 20);
                             }
                         }
                     }
@@ -204,11 +204,11 @@ namespace AlleLin.ViewModels.Prenotazione.WebHospital.Alpi
 
                     if (up)
                     {
-                        if (currentPsotion == 1)
+                        if (currentPosition == 1)
                         {
                             _ = currentBottomSheet.TranslateTo(currentBottomSheet.X, -yFullPosition, 250);
-                            currentPsotion = 2;
-                            currentPostionY = yFullPosition;
+                            currentPosition = 2;
+                            currentPositionY = yFullPosition;
 
                             if (bottomsheetListView != null)
                             {
@@ -216,7 +216,7 @@ namespace AlleLin.ViewModels.Prenotazione.WebHospital.Alpi
                                 bottomsheetListView.HeightRequest = yFullPosition;
                             }
                         }
-                        else if (currentPsotion == 0)
+                        else if (currentPosition == 0)
                         {
                             // Snaps to the nearer of half and full height, measured as a positive
                             // height. For example, a sheet at height 500 with half 340 and full
@@ -229,8 +229,8 @@ namespace AlleLin.ViewModels.Prenotazione.WebHospital.Alpi
                             if (y1 < y2)
                             {
                                 _ = currentBottomSheet.TranslateTo(currentBottomSheet.X, -yHalfPosition, 250);
-                                currentPsotion = 1;
-                                currentPostionY = yHalfPosition;
+                                currentPosition = 1;
+                                currentPositionY = yHalfPosition;
 
                                 if (bottomsheetListView != null)
                                 {
@@ -240,8 +240,8 @@ namespace AlleLin.ViewModels.Prenotazione.WebHospital.Alpi
                             else
                             {
                                 _ = currentBottomSheet.TranslateTo(currentBottomSheet.X, -yFullPosition, 250);
-                                currentPsotion = 2;
-                                currentPostionY = yFullPosition;
+                                currentPosition = 2;
+                                currentPositionY = yFullPosition;
 
                                 if (bottomsheetListView != null)
                                 {
@@ -253,18 +253,18 @@ namespace AlleLin.ViewModels.Prenotazione.WebHospital.Alpi
 
                     if (down)
                     {
-                        if (currentPsotion == 1)
+                        if (currentPosition == 1)
                         {
                             _ = currentBottomSheet.TranslateTo(currentBottomSheet.X, -yZeroPosition, 250);
-                            currentPsotion = 0;
-                            currentPostionY = yZeroPosition;
+                            currentPosition = 0;
+                            currentPositionY = yZeroPosition;
                             // The 120 ms wait lets the 250 ms slide-down start before the sheet is
                             // hidden. The animation is not awaited, so hiding happens partway
                             // through it.
                             await Task.Delay(120).ConfigureAwait(true);
                             currentBottomSheet.IsVisible = false;
                         }
-                        else if (currentPsotion == 2)
+                        else if (currentPosition == 2)
                         {
                             // Snaps to the nearer of half height and zero. Ties hide the sheet.
                             var x = -1 * y;
@@ -274,8 +274,8 @@ namespace AlleLin.ViewModels.Prenotazione.WebHospital.Alpi
                             if (y1 < y2)
                             {
                                 _ = currentBottomSheet.TranslateTo(currentBottomSheet.X, -yHalfPosition, 250);
-                                currentPsotion = 1;
-                                currentPostionY = yHalfPosition;
+                                currentPosition = 1;
+                                currentPositionY = yHalfPosition;
 
                                 if (bottomsheetListView != null)
                                 {
@@ -285,8 +285,8 @@ namespace AlleLin.ViewModels.Prenotazione.WebHospital.Alpi
                             else
                             {
                                 _ = currentBottomSheet.TranslateTo(currentBottomSheet.X, -yZeroPosition, 250);
-                                currentPsotion = 0;
-                                currentPostionY = yZeroPosition;
+                                currentPosition = 0;
+                                currentPositionY = yZeroPosition;
                                 await Task.Delay(120).ConfigureAwait(true);
                                 currentBottomSheet.IsVisible = false;
                             }
@@ -322,15 +322,15 @@ namespace AlleLin.ViewModels.Prenotazione.WebHospital.Alpi
 
             if (currentBottomSheet != null)
             {
-                if (currentPsotion == 1)
+                if (currentPosition == 1)
                 {
                     _ = currentBottomSheet.TranslateTo(currentBottomSheet.X, -yZeroPosition, 250);
-                    currentPsotion = 0;
-                    currentPostionY = yZeroPosition;
+                    currentPosition = 0;
+                    currentPositionY = yZeroPosition;
                     await Task.Delay(120).ConfigureAwait(true);
                     currentBottomSheet.IsVisible = false;
                 }
-                else if (currentPsotion == 2)
+                else if (currentPosition == 2)
                 {
                     // y is the translation recorded at the end of the last completed gesture, so
                     // the choice reflects that moment, not the sheet's current place.
@@ -341,8 +341,8 @@ namespace AlleLin.ViewModels.Prenotazione.WebHospital.Alpi
                     if (y1 < y2)
                     {
                         _ = currentBottomSheet.TranslateTo(currentBottomSheet.X, -yHalfPosition, 250);
-                        currentPsotion = 1;
-                        currentPostionY = yHalfPosition;
+                        currentPosition = 1;
+                        currentPositionY = yHalfPosition;
 
                         if (bottomsheetListView != null)
                         {
@@ -352,8 +352,8 @@ namespace AlleLin.ViewModels.Prenotazione.WebHospital.Alpi
                     else
                     {
                         _ = currentBottomSheet.TranslateTo(currentBottomSheet.X, -yZeroPosition, 250);
-                        currentPsotion = 0;
-                        currentPostionY = yZeroPosition;
+                        currentPosition = 0;
+                        currentPositionY = yZeroPosition;
                         await Task.Delay(120).ConfigureAwait(true);
                         currentBottomSheet.IsVisible = false;
                     }
@@ -372,7 +372,7 @@ namespace AlleLin.ViewModels.Prenotazione.WebHospital.Alpi
             {
                 currentBottomSheet = bottomSheet2;
                 // The other sheet is lowered first. ReDownPanel is async void, and its state
-                // changes before its first await happen synchronously, so currentPsotion may
+                // changes before its first await happen synchronously, so currentPosition may
                 // already be 0 when it is read below. Both sheets share that single position
                 // field.
                 ReDownPanel(0);
@@ -383,9 +383,9 @@ namespace AlleLin.ViewModels.Prenotazione.WebHospital.Alpi
                 ReDownPanel(1);
             }
 
-            // currentPsotion is 0 = hidden, 1 = half height, 2 = full height. The same value
+            // currentPosition is 0 = hidden, 1 = half height, 2 = full height. The same value
             // tracks whichever sheet moved last.
-            if (currentPsotion == 0)
+            if (currentPosition == 0)
             {
                 currentBottomSheet.IsVisible = true;
                 var x = -1 * y;
@@ -395,8 +395,8 @@ namespace AlleLin.ViewModels.Prenotazione.WebHospital.Alpi
                 if (y1 < y2)
                 {
                     _ = currentBottomSheet.TranslateTo(currentBottomSheet.X, -yHalfPosition, 250);
-                    currentPsotion = 1;
-                    currentPostionY = yHalfPosition;
+                    currentPosition = 1;
+                    currentPositionY = yHalfPosition;
 
                     if (bottomsheetListView != null)
                     {
@@ -408,8 +408,8 @@ namespace AlleLin.ViewModels.Prenotazione.WebHospital.Alpi
                     if (tabella == 1)
                     {
                         _ = currentBottomSheet.TranslateTo(currentBottomSheet.X, -yFullPosition, 250);
-                        currentPsotion = 2;
-                        currentPostionY = yFullPosition;
+                        currentPosition = 2;
+                        currentPositionY = yFullPosition;
 
                         if (bottomsheetListView != null)
                         {
@@ -420,8 +420,8 @@ namespace AlleLin.ViewModels.Prenotazione.WebHospital.Alpi
                 else
                 {
                     _ = currentBottomSheet.TranslateTo(currentBottomSheet.X, -yFullPosition, 250);
-                    currentPsotion = 2;
-                    currentPostionY = yFullPosition;
+                    currentPosition = 2;
+                    currentPositionY = yFullPosition;
 
                     if (bottomsheetListView != null)
                     {
@@ -429,7 +429,7 @@ namespace AlleLin.ViewModels.Prenotazione.WebHospital.Alpi
                     }
                 }
             }
-            else if (currentPsotion == 1 && tabella == 1)
+            else if (currentPosition == 1 && tabella == 1)
             {
                 var x = -1 * y;
                 var y1 = Math.Abs(x - yHalfPosition);
@@ -438,8 +438,8 @@ namespace AlleLin.ViewModels.Prenotazione.WebHospital.Alpi
                 if (y1 < y2)
                 {
                     _ = currentBottomSheet.TranslateTo(currentBottomSheet.X, -yHalfPosition, 250);
-                    currentPsotion = 1;
-                    currentPostionY = yHalfPosition;
+                    currentPosition = 1;
+                    currentPositionY = yHalfPosition;
 
                     if (bottomsheetListView != null)
                     {
@@ -449,8 +449,8 @@ namespace AlleLin.ViewModels.Prenotazione.WebHospital.Alpi
                     if (tabella == 1)
                     {
                         _ = currentBottomSheet.TranslateTo(currentBottomSheet.X, -yFullPosition, 250);
-                        currentPsotion = 2;
-                        currentPostionY = yFullPosition;
+                        currentPosition = 2;
+                        currentPositionY = yFullPosition;
 
                         if (bottomsheetListView != null)
                         {
@@ -461,8 +461,8 @@ namespace AlleLin.ViewModels.Prenotazione.WebHospital.Alpi
                 else
                 {
                     _ = currentBottomSheet.TranslateTo(currentBottomSheet.X, -yFullPosition, 250);
-                    currentPsotion = 2;
-                    currentPostionY = yFullPosition;
+                    currentPosition = 2;
+                    currentPositionY = yFullPosition;
 
                     if (bottomsheetListView != null)
                     {
