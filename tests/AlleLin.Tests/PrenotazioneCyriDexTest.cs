@@ -11,7 +11,7 @@ namespace AlleLin.Tests
         static void Vedi(string testo) => Assert.True(Phone.WaitForText(testo, TimeSpan.FromSeconds(20)), "not on the screen: " + testo + "\n" + Phone.Screen);
 
         // Mario, preferred facility the CyriDex one (flussoPrenotazione 4), sends the two codes of a prescription.
-        void InviaImpegnativa(string secondoCodice)
+        void InviaImpegnativa(string secondoCodice, string primoCodice = "1500D")
         {
             Stato.Data.accounts[0].utente["strutturaPreferita"] = "150904";
             Accedi();
@@ -19,7 +19,7 @@ namespace AlleLin.Tests
             Phone.Do("tap Prenotazione");
             Vedi("Rossi Mario");
             Phone.Do("tap Rossi Mario");
-            Phone.Do("type \"Primo codice impegnativa\" 1500D");
+            Phone.Do("type \"Primo codice impegnativa\" " + primoCodice);
             Phone.Do("type \"Secondo codice impegnativa\" " + secondoCodice);
             Phone.Do("tap INVIA");
         }
@@ -51,6 +51,21 @@ namespace AlleLin.Tests
             Vedi("Mario");
             Phone.Do("tap Mario");
             Assert.True(Phone.WaitFor(() => (Phone.CurrentPage.BindingContext as AppuntamentiViewModelCyriDex)?.ListaImpegnativa?.Any(i => i.nre == p.nre) == true, TimeSpan.FromSeconds(20)));
+        }
+
+        // Neither service of this prescription is given here: the pending booking is cancelled and
+        // the user is back on the entry, not on an empty list of services.
+        [Fact]
+        public void APrescriptionWithNothingBookableHereGoesBackToTheEntry()
+        {
+            InviaImpegnativa("2000000001", "1500B");
+            Vedi("non sono disponibili");
+            Phone.Answer("ok");
+            Vedi("annullata");
+            Phone.Answer("ok");
+
+            Assert.Contains("[InserimentoImpegnativa]", Phone.Screen);
+            Assert.False(Stato.Data.accounts[0].prenotazioneSospesa);
         }
 
         [Fact]

@@ -399,10 +399,11 @@ namespace AlleLin.ViewModels.Prenotazione
                                 if (string.IsNullOrWhiteSpace(rispostaFennoDex.errore))
                                 {
                                     ControlloPrestazioniImpegnativaCyriDex paginaControlloPrest = new ControlloPrestazioniImpegnativaCyriDex();
+                                    // Pushed before its view model is built: the check in that
+                                    // constructor may pop the page at once.
+                                    await Application.Current.MainPage.Navigation.PushAsync(paginaControlloPrest).ConfigureAwait(true);
                                     FennoDex.ControlloPrestazioniImpegnativaFennoDexViewModel controlloPrestazioniImpegnativaAouFredericoII = new FennoDex.ControlloPrestazioniImpegnativaFennoDexViewModel(ContattoSelezionato, rispostaFennoDex.data);
                                     paginaControlloPrest.BindingContext = controlloPrestazioniImpegnativaAouFredericoII;
-
-                                    await Application.Current.MainPage.Navigation.PushAsync(paginaControlloPrest).ConfigureAwait(true);
                                     IsBusy = false;
                                 }
                                 else
