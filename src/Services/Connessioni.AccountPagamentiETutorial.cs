@@ -157,9 +157,9 @@ namespace AlleLin.Services
 
                     //LIBRERIA CHE EFFETTUA LA RICHIESTA SUL WEBSERVICE 
                     Rest<object, string> rest = new Rest<object, string>();
-                    // Unlike the other calls, this passes no preferred facility; only the hashed
-                    // password travels as a parameter.
-                    return await rest.ConnessioneGetParams(url, data).ConfigureAwait(true);
+                    // Unlike the other calls, this passes no preferred facility; the hashed
+                    // password travels in the POST body, not in the address.
+                    return await rest.ConnessionePost(data, url).ConfigureAwait(true);
                 }
                 else
                 {

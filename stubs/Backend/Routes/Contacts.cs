@@ -81,15 +81,19 @@ namespace Backend.Routes
                 });
             });
 
-            // Query psw = SHA-512 of the password. The account and its sessions end.
-            api.MapGet(Api.Key("eliminaAccount"), (HttpRequest req) => Utente(req, s, (a, _) =>
+            // Body {psw} = SHA-512 of the password. The account and its sessions end.
+            api.MapPost(Api.Key("eliminaAccount"), async (HttpRequest req) =>
             {
-                if (!a.HashOk(req.Query["psw"])) return Api.Refuse("Password non corretta");
-                s.Data.accounts.Remove(a);
-                foreach (var k in s.Sessioni.Where(x => x.Value.account == a).Select(x => x.Key).ToList()) s.Sessioni.TryRemove(k, out _);
-                Email(Str(a.utente, "email"), "Account AlleLin eliminato", $"l'account {a.username} e i dati dei suoi contatti sono stati eliminati.");
-                return Api.Ok("Il tuo account è stato eliminato");
-            }));
+                string psw = Str(await Body(req), "psw");
+                return Utente(req, s, (a, _) =>
+                {
+                    if (!a.HashOk(psw)) return Api.Refuse("Password non corretta");
+                    s.Data.accounts.Remove(a);
+                    foreach (var k in s.Sessioni.Where(x => x.Value.account == a).Select(x => x.Key).ToList()) s.Sessioni.TryRemove(k, out _);
+                    Email(Str(a.utente, "email"), "Account AlleLin eliminato", $"l'account {a.username} e i dati dei suoi contatti sono stati eliminati.");
+                    return Api.Ok("Il tuo account è stato eliminato");
+                });
+            });
         }
 
         static JsonObject Contatto(Account a, string cf) => a.contatti.Find(c => Eq(Str(c, "codiceFiscale"), cf));
