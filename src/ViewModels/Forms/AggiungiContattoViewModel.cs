@@ -1228,10 +1228,10 @@ namespace AlleLin.ViewModels.Forms
 		{
 			if (!string.IsNullOrWhiteSpace(utente.codiceFiscale) && utente.codiceFiscale.Length == 16 && !string.IsNullOrWhiteSpace(utente.codiceTS) && utente.codiceTS.Length == 5)
 			{
-				// The server call runs on a worker task that is not awaited. The setter that
+				// The server call is queued on the main thread and not awaited. The setter that
 				// called it returns and raises its own change notification before the autofilled
 				// fields arrive.
-				Task.Run(async () =>
+				Device.BeginInvokeOnMainThread(async () =>
 				{
 					IsInputPage = true;
 					var response = await Connessioni.ConvertiCodiceFiscale(utente, false).ConfigureAwait(true);
@@ -1265,7 +1265,7 @@ namespace AlleLin.ViewModels.Forms
 					// Cleared on both the success and the error path, so the busy indicator does
 					// not stay on after a server error.
 					IsInputPage = false;
-				}).ConfigureAwait(true);
+				});
 
 			}
 		}

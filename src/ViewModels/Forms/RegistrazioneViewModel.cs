@@ -1208,10 +1208,10 @@ namespace AlleLin.ViewModels.Forms
             // lookup, and the other one returns here without doing anything.
             if (!string.IsNullOrWhiteSpace(utente.codiceFiscale) && utente.codiceFiscale.Length == 16 && !string.IsNullOrWhiteSpace(utente.codiceTS) && utente.codiceTS.Length == 5)
             {
-                // The lookup runs in the background and is not awaited, so the setter that
+                // The lookup is queued on the main thread and not awaited, so the setter that
                 // triggered it returns at once. IsInputPage, the field values and any alerts are
-                // set later, from inside the task.
-                Task.Run(async () =>
+                // set later, from inside the queued call.
+                Device.BeginInvokeOnMainThread(async () =>
                 {
                     IsInputPage = true;
                     var responseRegistrazioe = await Connessioni.ConvertiCodiceFiscale(utente, true).ConfigureAwait(true);
@@ -1265,7 +1265,7 @@ namespace AlleLin.ViewModels.Forms
                         await DisplayAlertStatic.DisplayAllertMessage(responseRegistrazioe.errore, true).ConfigureAwait(true);
                     }
                     IsInputPage = false;
-                }).ConfigureAwait(true);
+                });
             }
         }
         /// <summary>
